@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members; everything comes from PgSingleton&lt;BehaviourMode&gt;.
+/// </summary>
+public class BehaviourMode : PgSingleton<BehaviourMode> {
+	
+
+
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EffectSettings : MonoBehaviour {
+
+	public bool IsVisible=true;
+}

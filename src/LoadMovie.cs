@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class LoadMovie : MonoBehaviour
+{
+    void Awake()
+    {
+
+    }
+	
+    void Start()
+    {
+        Application.LoadLevel ("Homepage");
+    }
+    void Update()
+    {
+    }
+}
