@@ -41,8 +41,8 @@ public class AdLoader_PZN : MonoBehaviour
     IEnumerator Start()
     {
         //调试
-        PgSingleton<AdController>.Instance.Debug = false;
-        this.text.gameObject.SetActive(PgSingleton<AdController>.Instance.Debug);
+        PgSingleton<AdDebugManager>.Instance.Debug = false;
+        this.text.gameObject.SetActive(PgSingleton<AdDebugManager>.Instance.Debug);
         this.button.gameObject.SetActive(false);
         yield return StartCoroutine(this.Load());
 

@@ -9,7 +9,10 @@ using UnityEngine.EventSystems;
 public enum Graph
 {
     mozi = 0,
-    tu = 1
+    tu = 1,
+    Triangle = 2,
+    Circle = 3,
+    Square = 4
 }
 [RequireComponent(typeof(Image))]
 public class Childsuo : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {

@@ -22,8 +22,8 @@ public class Downloader_PZN : MonoBehaviour {
 
 	void Awake()
 	{
-		PgSingleton<AdController>.Instance.Debug = false;
-		text.gameObject.SetActive(PgSingleton<AdController>.Instance.Debug);
+		PgSingleton<AdDebugManager>.Instance.Debug = false;
+		text.gameObject.SetActive(PgSingleton<AdDebugManager>.Instance.Debug);
 
 		version = PlayerPrefs.GetInt("PocketZoo3_Version", 0);
 		latest = PlayerPrefs.GetInt("PocketZoo3_Latest", 0);

@@ -1,0 +1,100 @@
+// Stand-in for Simple IAP System's IAPManager: the store's product groups, a restore that brings nothing back, every product unpaid.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace SIS
+{
+    public partial class IAPManager : MonoBehaviour
+    {
+        public static IAPManager instance;
+
+        public List<IAPGroup> IAPs = new List<IAPGroup>();
+
+        static readonly HashSet<string> purchased = new HashSet<string>();
+
+        static IAPManager()
+        {
+            Engine.Resetting += () =>
+            {
+                instance = null;
+                purchased.Clear();
+            };
+        }
+
+        void Awake()
+        {
+            if (instance != null && instance != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
+            instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+
+        protected internal override void OnCloned(Object original)
+        {
+            base.OnCloned(original);
+            var groups = new List<IAPGroup>();
+            foreach (IAPGroup group in IAPs)
+            {
+                var copy = new IAPGroup { id = group.id, name = group.name };
+                foreach (IAPObject item in group.items)
+                {
+                    copy.items.Add(new IAPObject { id = item.id, title = item.title, description = item.description, price = item.price });
+                }
+                groups.Add(copy);
+            }
+            IAPs = groups;
+        }
+
+        public static List<IAPGroup> GetIAPs()
+        {
+            if (instance == null)
+            {
+                Debug.LogError("SIS: no IAPManager in the scene");
+                return new List<IAPGroup>();
+            }
+            return instance.IAPs;
+        }
+
+        // Asks the store for earlier purchases; this store has none to give back.
+        public static void RestoreTransactions()
+        {
+            Debug.Log("SIS restore transactions: nothing to restore");
+        }
+
+        public static bool isPurchased(string productId)
+        {
+            return productId != null && purchased.Contains(productId);
+        }
+
+        // For tests only: marks a product as bought (nothing in the app or the example calls it).
+        public static void SetPurchasedForTest(string productId, bool bought = true)
+        {
+            if (bought)
+            {
+                purchased.Add(productId);
+            }
+            else
+            {
+                purchased.Remove(productId);
+            }
+        }
+    }
+
+    public partial class IAPGroup
+    {
+        public string id = string.Empty;
+        public string name = string.Empty;
+        public List<IAPObject> items = new List<IAPObject>();
+    }
+
+    public partial class IAPObject
+    {
+        public string id = string.Empty;
+        public string title = string.Empty;
+        public string description = string.Empty;
+        public string price = string.Empty;
+    }
+}

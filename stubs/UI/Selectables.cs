@@ -1,0 +1,137 @@
+// Stand-in for Unity's UI controls (Selectable, Button, Toggle, Scrollbar): state and events the host drives.
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public partial struct ColorBlock
+    {
+        public Color normalColor;
+        public Color highlightedColor;
+        public Color pressedColor;
+        public Color disabledColor;
+        public float colorMultiplier;
+        public float fadeDuration;
+
+        public static ColorBlock defaultColorBlock
+        {
+            get
+            {
+                ColorBlock c = new ColorBlock();
+                c.normalColor = new Color32(255, 255, 255, 255);
+                c.highlightedColor = new Color32(245, 245, 245, 255);
+                c.pressedColor = new Color32(200, 200, 200, 255);
+                c.disabledColor = new Color32(200, 200, 200, 128);
+                c.colorMultiplier = 1;
+                c.fadeDuration = 0.1f;
+                return c;
+            }
+        }
+    }
+
+    public partial class Selectable : UIBehaviour
+    {
+        private bool m_Interactable = true;
+        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        public ColorBlock colors
+        {
+            get { return m_Colors; }
+            set { m_Colors = value; }
+        }
+
+        // Its own flag and every enabled CanvasGroup above it must allow interaction.
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable)
+            {
+                return false;
+            }
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.interactable)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
+    }
+
+    public partial class Button : Selectable
+    {
+        public partial class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        protected internal override void OnCloned(Object original)
+        {
+            base.OnCloned(original);
+            ButtonClickedEvent copy = new ButtonClickedEvent();
+            m_OnClick.CopyListenersTo(copy);
+            m_OnClick = copy;
+        }
+    }
+
+    public partial class Toggle : Selectable
+    {
+        public partial class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        private bool m_IsOn;
+
+        // Setting a new value raises onValueChanged with it.
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        protected internal override void OnCloned(Object original)
+        {
+            base.OnCloned(original);
+            ToggleEvent copy = new ToggleEvent();
+            onValueChanged.CopyListenersTo(copy);
+            onValueChanged = copy;
+        }
+    }
+
+    public partial class Scrollbar : Selectable
+    {
+        private float m_Size = 0.2f;
+
+        public float size
+        {
+            get { return m_Size; }
+            set { m_Size = Mathf.Clamp01(value); }
+        }
+    }
+}
