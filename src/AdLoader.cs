@@ -96,9 +96,9 @@ public class AdLoader : MonoBehaviour
                     }
                 }
                 objs = null;
+                www.assetBundle.Unload(false);
             }
             button.gameObject.SetActive(true);
-            www.assetBundle.Unload(false);
         }
 
         yield return new WaitForSeconds(3);

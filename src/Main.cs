@@ -162,7 +162,7 @@ public class Main : MonoBehaviour
         {
             animal.transform.localPosition = Vector3.zero;
             animal.transform.localRotation = Quaternion.identity;
-            var moveCtl = animal.GetComponentInChildren<MoveCtlBase>();
+            var moveCtl = animal.GetComponentInChildren<MoveCtlBase>(true);
             moveCtl.transform.localPosition = Vector3.zero;
             moveCtl.transform.localRotation = Quaternion.identity;
             moveCtl.transform.localScale = Vector3.one;

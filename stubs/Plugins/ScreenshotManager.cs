@@ -1,4 +1,4 @@
-// Replacement for the ScreenshotManager plug-in: captures the screen, waits for the player's yes (1) or no (-1), saves the picture to the album.
+// Replacement for the ScreenshotManager plug-in: captures the screen, waits for the player's yes (1) or no (-1), saves the picture to the album as a PNG file.
 using System;
 using System.Collections;
 using System.IO;
@@ -96,13 +96,11 @@ public partial class ScreenshotManager : MonoBehaviour
             yield break;
         }
 
-        bool png = fileType != null && fileType.Trim('.').Equals("png", StringComparison.OrdinalIgnoreCase);
-        string extension = png ? "png" : (string.IsNullOrEmpty(fileType) ? "jpg" : fileType.Trim('.'));
-        string path = Path.Combine(AlbumFolder(albumName), fileName + "_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-fff") + "." + extension);
+        string path = Path.Combine(AlbumFolder(albumName), fileName + "_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-fff") + ".png");
         try
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, png ? texture.EncodeToPNG() : texture.EncodeToJPG());
+            File.WriteAllBytes(path, texture.EncodeToPNG());
             saved = SaveStatus.SAVED;
             Debug.Log("ScreenshotManager: saved " + path);
         }

@@ -315,7 +315,8 @@ namespace UnityEngine
         }
     }
 
-    // Resources.Load reads the Resources folder beside the program; a text file is a TextAsset.
+    // Resources.Load reads the Resources folder beside the program; a .wav file is an AudioClip of its
+    // length, any other file a TextAsset.
     public static partial class Resources
     {
         public static Object Load(string path)
@@ -336,6 +337,11 @@ namespace UnityEngine
             {
                 foreach (string f in Directory.GetFiles(dir))
                 {
+                    if (Path.GetFileNameWithoutExtension(f) == file && f.EndsWith(".wav") && (type == typeof(Object) || type == typeof(AudioClip)))
+                    {
+                        byte[] wav = File.ReadAllBytes(f);
+                        return new AudioClip(file, (wav.Length - 44) / (float)BitConverter.ToInt32(wav, 28));
+                    }
                     if (Path.GetFileNameWithoutExtension(f) == file && (type == typeof(Object) || type == typeof(TextAsset)))
                     {
                         return new TextAsset(File.ReadAllBytes(f), file);

@@ -34,9 +34,13 @@ namespace UnityEngine
 
         internal static bool InEndOfFrame { get; private set; }
 
+        static string resourcesFolder;
+
+        // The Resources folder beside the program; a test may point it elsewhere until the next Reset.
         public static string ResourcesFolder
         {
-            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
+            get { return resourcesFolder ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
+            set { resourcesFolder = value; }
         }
 
         public static string AppFolder
@@ -47,9 +51,14 @@ namespace UnityEngine
         // Clears every object, scene and clock, and points the device at a folder.
         public static void Reset(string deviceFolder)
         {
-            foreach (GameObject go in roots.ToArray())
+            // Everything goes, components too, so each old object equals null from now on.
+            foreach (GameObject root in roots.ToArray())
             {
-                go.destroyed = true;
+                foreach (GameObject go in root.transform.Subtree())
+                {
+                    go.destroyed = true;
+                    go.components.ForEach(c => c.destroyed = true);
+                }
             }
             roots.Clear();
             scenes.Clear();
@@ -66,6 +75,7 @@ namespace UnityEngine
             Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Language = SystemLanguage.English;
             DeviceModel = "Stand-in Phone";
+            resourcesFolder = null;
             PlayerPrefs.Reload();
             Input.EndFrame();
             if (Resetting != null)

@@ -63,7 +63,8 @@ namespace UnityEngine
         }
 
         // Host entry: what the screen shows, stretched to Screen.width x Screen.height. While a
-        // WebCamTexture plays, the screen shows the camera frame instead.
+        // WebCamTexture plays, the screen shows the camera frame instead, filling the screen's width
+        // with its aspect kept and centred (as WebCamDeviceMgr scales its preview quad).
         public static Texture2D HostScreen
         {
             get
@@ -175,6 +176,7 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
             Texture2D screen = HostScreen;
+            bool cam = screen != null && screen == WebCamTexture.ScreenFrame;
             int sw = Screen.width;
             int sh = Screen.height;
             int x0 = Mathf.RoundToInt(source.x);
@@ -201,8 +203,8 @@ namespace UnityEngine
                     if (screen != null)
                     {
                         int px = (int)((long)sx * screen.w / sw);
-                        int py = (int)((long)sy * screen.h / sh);
-                        c = screen.pixels[py * screen.w + px];
+                        int py = cam ? (int)(((long)sy * 2 - sh) * screen.w / (2L * sw)) + screen.h / 2 : (int)((long)sy * screen.h / sh);
+                        c = py >= 0 && py < screen.h ? screen.pixels[py * screen.w + px] : c;
                     }
                     pixels[dy * w + dx] = Normalize(c);
                 }
@@ -253,37 +255,6 @@ namespace UnityEngine
         public byte[] EncodeToPNG()
         {
             return ImageCodec.EncodePng(pixels, w, h, format != TextureFormat.RGB24);
-        }
-
-        public byte[] EncodeToJPG()
-        {
-            return EncodeToJPG(75);
-        }
-
-        public byte[] EncodeToJPG(int quality)
-        {
-            return ImageCodec.EncodeJpg(pixels, w, h, quality);
-        }
-
-        // Decodes a PNG; other data leaves the 8x8 placeholder Unity shows and returns false.
-        public bool LoadImage(byte[] data)
-        {
-            Color32[] decoded;
-            int dw;
-            int dh;
-            if (data != null && ImageCodec.DecodePng(data, out decoded, out dw, out dh))
-            {
-                w = dw;
-                h = dh;
-                pixels = decoded;
-                return true;
-            }
-            Resize(8, 8);
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                pixels[i] = new Color32(255, 0, 255, 255);
-            }
-            return false;
         }
 
         internal Color32[] RawPixels { get { return pixels; } }

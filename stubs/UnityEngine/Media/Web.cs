@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW, Caching and AssetBundle: http:// through the machine's proxy, file://, jar:file://ARCHIVE!/ENTRY, a version cache under the device folder, bundles as zips.
+// Stand-in for Unity's WWW, Caching and AssetBundle: http:// through the machine's proxy (a delay the host may set), file://, jar:file://ARCHIVE!/ENTRY, a version cache under the device folder, bundles as zips.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +17,15 @@ namespace UnityEngine
         string err;
         AssetBundle bundle;
         bool bundleRead;
+        readonly double readyAt = Engine.time + HostLatency;
+
+        // Seconds of play time a request takes to come back (the host's network delay); 0: at once.
+        public static float HostLatency;
+
+        static WWW()
+        {
+            Engine.Resetting += () => HostLatency = 0;
+        }
 
         // The request completes here, so a coroutine that yields it goes on the next frame.
         public WWW(string url)
@@ -33,8 +42,8 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1; } }
+        public bool isDone { get { return Engine.time >= readyAt; } }
+        public float progress { get { return isDone ? 1 : 0; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return err; } }
         public byte[] bytes { get { return data ?? new byte[0]; } }
@@ -343,7 +352,6 @@ namespace UnityEngine
             {
                 Texture2D tex = new Texture2D(2, 2);
                 tex.name = e.name;
-                tex.LoadImage(e.data);
                 e.asset = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             }
             else

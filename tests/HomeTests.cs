@@ -1,0 +1,296 @@
+using System.IO;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace ArCards.Tests
+{
+    // The home page (J5-J12) and the play-time lock (J32), played through the Homepage scene.
+    public class HomeTests : EngineTest
+    {
+        readonly Example.Host host;
+
+        public HomeTests()
+        {
+            host = new Example.Host(Device);
+            DropMe.dragFlag = false;
+            EveryPlayBlackListManager.CanSendRequest = false;
+            WindowsController.Instance = null;
+            ReventIndulgeSystemControl.Instance = null;
+            ReventIndulgeSystemControl.InitTimes = 0;
+            OFFManager.setting_isOpenShadow = false;
+            OFFManager.setting_isExtendedTracking = false;
+            GlobalVal.OpenAsdie = true;
+            LoadAr.scence = null;
+        }
+
+        void Play(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                host.Execute(line);
+            }
+        }
+
+        static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+        static Vector3 Scale(string name)
+        {
+            return Example.Host.Get(name).transform.localScale;
+        }
+
+        static string Text(string name)
+        {
+            return Example.Host.Get(name).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        static string Sprite(string name)
+        {
+            return Example.Host.Get(name).GetComponent<UnityEngine.UI.Image>().sprite.name;
+        }
+
+        // Holds the named shape of a lock for some seconds.
+        void Hold(string shape, string seconds)
+        {
+            Play("press " + shape, "wait " + seconds, "release " + shape);
+        }
+
+        // J5: a device language ui.xml lists becomes I2's language and CurLang.
+        [Fact]
+        public void ListedDeviceLanguageBecomesCurrent()
+        {
+            Play("lang Korean", "scene Homepage");
+
+            Assert.Equal("ko", LocalizationManager.CurrentLanguage);
+            Assert.Equal("ko", PlayerPrefs.GetString("CurLang"));
+            Assert.Equal("네트워크 오류입니다. 다시 시도하세요.", Text("error_text"));
+        }
+
+        [Fact]
+        public void UnlistedDeviceLanguageGivesEnglishAndSavedLangWins()
+        {
+            Play("lang Japanese", "scene Homepage");
+            Assert.Equal("en", LocalizationManager.CurrentLanguage);
+            Assert.Equal("en", PlayerPrefs.GetString("CurLang"));
+
+            PlayerPrefs.SetString("lang", "es");
+            Play("lang Korean", "scene Homepage");
+            Assert.Equal("es", LocalizationManager.CurrentLanguage);
+        }
+
+        [Theory]
+        [InlineData(SystemLanguage.ChineseSimplified, Langue.zh)]
+        [InlineData(SystemLanguage.ChineseTraditional, Langue.zh_TW)]
+        [InlineData(SystemLanguage.Korean, Langue.ko)]
+        [InlineData(SystemLanguage.German, Langue.de)]
+        [InlineData(SystemLanguage.French, Langue.en)]
+        public void GetLocalLangMapsDeviceLanguageElseEnglish(SystemLanguage device, Langue expected)
+        {
+            Engine.Language = device;
+            Assert.Equal(expected, Homepage_UGUI.GetLocalLang());
+        }
+
+        // J6: each loader goes through LoadAr to its scene; Main.sceneType follows the name.
+        [Fact]
+        public void LoadersGoThroughLoadArToTheirScene()
+        {
+            foreach (string[] c in new[] { new[] { "land", "Ar_land" }, new[] { "vehicles", "Ar_vehicles" }, new[] { "qr", "CheckQRCode" }, new[] { "pet", "PetMode" }, new[] { "home", "Homepage" } })
+            {
+                Main.sceneType = SceneType.unknow;
+                Play("scene Homepage", "click " + c[0]);
+                Assert.Equal("LoadAr", Scene);
+                Play("wait 0.2");
+                Assert.Equal(c[1], Scene);
+                Assert.Equal(Main.SceneNameToType(c[1]), Main.sceneType);
+            }
+        }
+
+        // J7: on mobile data the child lock opens; holding the named shape loads the voice scene.
+        [Fact]
+        public void CarrierOpensChildLockAndTheNamedShapeLoadsVoiceScene()
+        {
+            Play("scene Homepage", "net carrier", "click Voice", "wait 0.5");
+            Assert.Equal(Vector3.one, Scale("wifi"));
+            Assert.Equal("You are on mobile data. Ask a grown-up to unlock.", Text("iswifi"));
+            Assert.Equal("Press and hold the " + Childsuo.gra.ToString().ToLower(), Text("wifiTs"));
+
+            Hold("wifi/" + Childsuo.gra, "1.6");
+            Play("wait 0.2");
+            Assert.Equal("voicescene", Scene);
+        }
+
+        [Fact]
+        public void NoNetworkShowsTheErrorTipForThreeSecondsAndLanLoadsVoiceScene()
+        {
+            Play("scene Homepage", "net none", "click Voice", "wait 0.5");
+            Assert.Equal(1, Scale("error_Tishi").x);
+            Play("wait 3");
+            Assert.Equal(0, Scale("error_Tishi").x);
+            Assert.DoesNotContain("Loaded scene LoadAr", Log);
+
+            Play("net lan", "click Voice", "wait 0.2");
+            Assert.Equal("voicescene", Scene);
+        }
+
+        [Fact]
+        public void ShortHoldOrAnotherShapeKeepsTheChildLockShut()
+        {
+            Play("scene Homepage", "net carrier", "click Voice");
+            string shape = Childsuo.gra.ToString();
+            Hold("wifi/" + shape, "1.4");
+            foreach (string other in new[] { "Triangle", "Circle", "Square" })
+            {
+                if (other != shape)
+                {
+                    Hold("wifi/" + other, "2");
+                }
+            }
+            Play("wait 0.2");
+            Assert.DoesNotContain("Loaded scene LoadAr", Log);
+        }
+
+        // J8: dropping one start image on the other swaps the sprites and the two actions.
+        [Fact]
+        public void DropSwapsSpritesAndButtonActions()
+        {
+            Play("scene Homepage", "net none", "drop Start Voice");
+            Assert.Equal("Voice", Sprite("StartPanel/Start"));
+            Assert.Equal("Start", Sprite("StartPanel/Voice"));
+
+            Play("click Start");
+            Assert.Equal("voicescene", LoadAr.scence);
+            Play("click Voice");
+            Assert.Equal("Ar_land", LoadAr.scence);
+        }
+
+        [Fact]
+        public void SwapIsKeptWhenHomepageLoadsAgain()
+        {
+            Play("scene Homepage", "drop Start Voice", "scene Homepage", "net none", "click Start");
+            Assert.Equal("voicescene", LoadAr.scence);
+            Assert.Equal("Homepage", Scene);
+        }
+
+        // J9: the card sheet comes out of the app once and is handed to the share call.
+        [Fact]
+        public void SheetIsCopiedOnceAndShared()
+        {
+            string copy = Path.Combine(Application.persistentDataPath, "matGlobal_ocean.pdf");
+            Play("scene Homepage", "click print_ocean", "click share", "wait 0.1");
+            Assert.Equal("print_ocean", Sprite("preview"));
+            Assert.Contains("android: share file " + copy, Log);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(Application.dataPath, "assets", "matGlobal_ocean.pdf")), File.ReadAllBytes(copy));
+
+            File.WriteAllText(copy, "kept");
+            Play("click share", "wait 0.1");
+            Assert.Equal("kept", File.ReadAllText(copy));
+        }
+
+        // J10: the settings show the saved state, Save stores the switches, a world follows.
+        [Fact]
+        public void SettingsShowSavedStateSaveStoresAndWorldFollows()
+        {
+            OFFManager.setting_isOpenShadow = true;
+            Play("scene Homepage", "click btn_setting", "wait 0.5");
+            Assert.Equal(30, Example.Host.Get("shadow/knob").transform.localPosition.x);
+            Assert.Equal(-30, Example.Host.Get("tracking/knob").transform.localPosition.x);
+
+            Play("click shadow", "click tracking", "click narration", "click save", "wait 0.5");
+            Assert.False(OFFManager.setting_isOpenShadow);
+            Assert.True(OFFManager.setting_isExtendedTracking);
+            Assert.False(GlobalVal.OpenAsdie);
+            Assert.Equal(0, Scale("set").x);
+
+            Play("scene Ar_land");
+            Assert.False(Example.Host.Get("ShadowPlane").activeSelf);
+        }
+
+        [Fact]
+        public void CancelTurnsChangedTogglesBack()
+        {
+            Play("scene Homepage", "click btn_setting", "click shadow", "click narration", "wait 0.5", "click cancel", "wait 0.5");
+
+            Assert.Equal(-30, Example.Host.Get("shadow/knob").transform.localPosition.x);
+            Assert.Equal(30, Example.Host.Get("narration/knob").transform.localPosition.x);
+            Assert.False(OFFManager.setting_isOpenShadow);
+            Assert.True(GlobalVal.OpenAsdie);
+        }
+
+        // J11: panels scale open and shut, links, film, sound, the iOS buttons, Browse and Shop.
+        [Fact]
+        public void PanelsLinksFilmSoundAndIosButtons()
+        {
+            Play("scene Homepage", "click btn_language", "wait 0.5");
+            Assert.Equal(Vector3.one, Scale("lauguageWindow"));
+            Play("click lang_close", "wait 0.5");
+            Assert.Equal(Vector3.zero, Scale("lauguageWindow"));
+            Assert.False(Example.Host.Get("btn_iap_ios").activeSelf);
+            Assert.Equal(new Vector3(800, 400, 0), Example.Host.Get("btn_print_ios").transform.position);
+            Assert.Equal(new Vector3(-800, 400, 0), Example.Host.Get("btn_language").transform.position);
+
+            Play("lang ChineseSimplified", "click discover", "lang French", "click discover", "click btn_help");
+            Assert.Contains("Application.OpenURL: http://apps-cn.example/app/1000", Log);
+            Assert.Contains("Application.OpenURL: https://games.example/home", Log);
+            Assert.Contains("Handheld.PlayFullScreenMovie: obnotra.mp4", Log);
+            Assert.Contains("play bu", Log);
+
+            Play("click explore");
+            Assert.Equal("Browse", Scene);
+            Play("scene Homepage", "click btn_buy", "click toshop");
+            Assert.Equal("Shop", Scene);
+        }
+
+        // J12: Escape twice within 1.5 s on Homepage quits, once on CheckQRCode too.
+        [Fact]
+        public void EscapeTwiceQuits()
+        {
+            Play("scene Homepage", "key Escape", "wait 0.3", "key Escape");
+            Assert.False(host.Running);
+            Engine.QuitRequested = false;
+            Play("scene CheckQRCode", "key Escape");
+            Assert.False(host.Running);
+        }
+
+        [Fact]
+        public void EscapeOnceOrTwiceFurtherApartDoesNotQuit()
+        {
+            Play("scene Homepage", "key Escape", "wait 1.6", "key Escape", "wait 2");
+            Assert.True(host.Running);
+        }
+
+        // J32: after 1200 s of use the lock shows a shape; holding it 1.5 s closes the lock.
+        [Fact]
+        public void LockShowsAfterUseAndTheNamedShapeClosesIt()
+        {
+            Play("scene Homepage");
+            ReventIndulgeSystemControl.Instance.curTim = 1199;
+            Play("wait 1.5");
+            Assert.Equal(1.5f, Scale("lock").x);
+            Assert.Equal("Press and hold the " + Childsuo.gra.ToString().ToLower(), Text("lockTs"));
+
+            Hold("lock/" + Childsuo.gra, "1.6");
+            Play("wait 0.5");
+            Assert.Equal(0, Scale("lock").x);
+            Assert.InRange(ReventIndulgeSystemControl.Instance.curTim, 0, 1);
+        }
+
+        [Fact]
+        public void LockOpensAt1200sClosesAfter180sAndSurvivesReload()
+        {
+            Play("scene Homepage", "scene Homepage", "wait 0.1");
+            Assert.Single(Object.FindObjectsOfType<WindowsController>());
+            ReventIndulgeSystemControl timer = ReventIndulgeSystemControl.Instance;
+            Assert.True(timer);
+
+            timer.curTim = 1199.9f;
+            Play("wait 0.2");
+            Assert.True(WindowsController.Instance.IsShow);
+            Play("wait 179.7");
+            Assert.True(WindowsController.Instance.IsShow);
+            Play("wait 0.5");
+            Assert.False(WindowsController.Instance.IsShow);
+            Assert.InRange(timer.curTim, 0, 0.5f);
+        }
+    }
+}
