@@ -1,19 +1,6 @@
 /// <summary>
-/// A single shared instance of a plain class, made the first time Instance is read.
+/// The same lazily made single instance as PgSingleton, under the name CamCheckPlugin's callers use.
 /// </summary>
-public class Singleton<T> where T : class, new()
+public class Singleton<T> : PgSingleton<T> where T : class, new()
 {
-    private static T instance;
-
-    public static T Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new T();
-            }
-            return instance;
-        }
-    }
 }
