@@ -44,11 +44,9 @@ namespace Server
                     ThreadPool.QueueUserWorkItem(_ => Serve(client));
                 }
             }
-            catch (SocketException)
+            catch (Exception)
             {
-            }
-            catch (ObjectDisposedException)
-            {
+                // Stop ends the listener, and with it this loop.
             }
         }
 
@@ -106,8 +104,10 @@ namespace Server
                     stream.Write(h, 0, h.Length);
                     stream.Write(body, 0, body.Length);
                 }
-                catch (IOException)
+                catch (Exception e)
                 {
+                    // A caller that hangs up or a server that stops ends only this request.
+                    Log?.WriteLine("request failed: " + e.Message);
                 }
             }
         }
