@@ -121,6 +121,18 @@ namespace ArCards.Tests
             Assert.True(Usable("BtnRecord") && Usable("BtnScreenshot") && Usable("BtnBack"));
         }
 
+        // J26: leaving mid-recording, the rest of the program calls EndRecordOutSide: stopped, no save question.
+        [Fact]
+        public void LeavingMidRecordingStopsItWithoutSaveQuestion()
+        {
+            Run("click BtnRecord", "wait 5");
+            Get("VideoControll").GetComponent<VideoControll>().EndRecordOutSide();
+            Run("wait 0.5");
+            Assert.Contains("Everyplay stop recording", Log);
+            Assert.False(Get("Progress").activeSelf);
+            Assert.NotEqual("Save to your phone?", Tip);
+        }
+
         [Fact]
         public void UnsupportedDeviceShowsTipAndGivesButtonsBack()
         {

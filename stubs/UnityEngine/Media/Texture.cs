@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture, Texture2D (real pixels, ReadPixels from the screen, PNG/JPG encoding) and Sprite.
+// Stand-in for Unity's Texture, Texture2D (real pixels, ReadPixels from the screen, PNG encoding) and Sprite.
 using System;
 
 namespace UnityEngine
