@@ -10,15 +10,9 @@ namespace SIS
 
         public List<IAPGroup> IAPs = new List<IAPGroup>();
 
-        static readonly HashSet<string> purchased = new HashSet<string>();
-
         static IAPManager()
         {
-            Engine.Resetting += () =>
-            {
-                instance = null;
-                purchased.Clear();
-            };
+            Engine.Resetting += () => instance = null;
         }
 
         void Awake()
@@ -64,22 +58,10 @@ namespace SIS
             Debug.Log("SIS restore transactions: nothing to restore");
         }
 
+        // Nothing is ever bought here: every product is unpaid.
         public static bool isPurchased(string productId)
         {
-            return productId != null && purchased.Contains(productId);
-        }
-
-        // For tests only: marks a product as bought (nothing in the app or the example calls it).
-        public static void SetPurchasedForTest(string productId, bool bought = true)
-        {
-            if (bought)
-            {
-                purchased.Add(productId);
-            }
-            else
-            {
-                purchased.Remove(productId);
-            }
+            return false;
         }
     }
 

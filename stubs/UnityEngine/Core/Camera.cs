@@ -9,12 +9,8 @@ namespace UnityEngine
         float aspectValue = -1;
 
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000;
         public int cullingMask = -1;
-        public float depth;
-        public bool orthographic;
-        public float orthographicSize = 5;
 
         public float aspect
         {
@@ -72,14 +68,6 @@ namespace UnityEngine
             float nx = v.x / (v.z * TanHalf * aspect);
             float ny = v.y / (v.z * TanHalf);
             return new Vector3((nx + 1) * 0.5f * pixelWidth, (ny + 1) * 0.5f * pixelHeight, v.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            float nx = position.x / pixelWidth * 2 - 1;
-            float ny = position.y / pixelHeight * 2 - 1;
-            Vector3 local = new Vector3(nx * TanHalf * aspect * position.z, ny * TanHalf * position.z, position.z);
-            return transform.position + transform.rotation * local;
         }
 
         public Ray ScreenPointToRay(Vector3 position)

@@ -178,8 +178,6 @@ namespace UnityEngine
         [EngineState]
         internal List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
         internal override void ResetEngineState()
         {
             base.ResetEngineState();

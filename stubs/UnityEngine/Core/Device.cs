@@ -9,16 +9,12 @@ namespace UnityEngine
     public static partial class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
         public static SystemLanguage systemLanguage { get { return Engine.Language; } }
         public static string dataPath { get { return Engine.AppFolder; } }
-        public static string streamingAssetsPath { get { return "jar:file://" + Engine.AppFolder + "!/assets"; } }
         public static string persistentDataPath { get { return DeviceDir("files"); } }
         public static string temporaryCachePath { get { return DeviceDir("cache"); } }
         public static string loadedLevelName { get { return Engine.activeScene; } }
@@ -56,35 +52,18 @@ namespace UnityEngine
     {
         public static int width { get { return 1920; } }
         public static int height { get { return 1080; } }
-        public static float dpi { get { return 320; } }
         public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; }
-    }
-
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
     }
 
     public sealed partial class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public partial struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum TouchPhase
@@ -100,33 +79,23 @@ namespace UnityEngine
     public static partial class Input
     {
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         static Touch[] frameTouches = new Touch[0];
         static bool mouseDown;
         static bool mouseUp;
-        static bool mouseHeld;
 
         public static Vector3 mousePosition { get; set; }
         public static int touchCount { get { return frameTouches.Length; } }
         public static Touch[] touches { get { return frameTouches; } }
-        public static bool multiTouchEnabled { get; set; }
 
         public static Touch GetTouch(int index) { return frameTouches[index]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key) || keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-        public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || mouseDown); }
 
         public static void HostKey(KeyCode key)
         {
             keysDown.Add(key);
-        }
-
-        public static void HostTouches(params Touch[] touches)
-        {
-            frameTouches = touches;
         }
 
         public static void HostMouse(Vector3 position, bool down, bool up)
@@ -134,7 +103,11 @@ namespace UnityEngine
             mousePosition = position;
             mouseDown = down;
             mouseUp = up;
-            mouseHeld = down || mouseHeld && !up;
+        }
+
+        public static void HostTouches(params Touch[] touches)
+        {
+            frameTouches = touches;
         }
 
         internal static void EndFrame()
@@ -150,7 +123,6 @@ namespace UnityEngine
     {
         public static string deviceModel { get { return Engine.DeviceModel; } }
         public static string deviceName { get { return "stand-in"; } }
-        public static string operatingSystem { get { return "Android OS 9 / API-28"; } }
 
         public static string deviceUniqueIdentifier
         {
@@ -195,10 +167,6 @@ namespace UnityEngine
                             if (parts[0] == "i")
                             {
                                 values[key] = int.Parse(v);
-                            }
-                            else if (parts[0] == "f")
-                            {
-                                values[key] = float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -246,15 +214,14 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> pair in Values)
             {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
-                string v = pair.Value is float ? ((float)pair.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : pair.Value.ToString();
+                string type = pair.Value is int ? "i" : "s";
+                string v = pair.Value.ToString();
                 sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(v)).Append('\n');
             }
             File.WriteAllText(FilePath, sb.ToString());
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
@@ -262,12 +229,6 @@ namespace UnityEngine
         {
             object v;
             return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -284,11 +245,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
     }
 
     public partial class TextAsset : Object
@@ -429,29 +385,7 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public partial class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
 
-        public TooltipAttribute(string tooltip)
-        {
-            this.tooltip = tooltip;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public partial class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-    }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed partial class RequireComponent : Attribute

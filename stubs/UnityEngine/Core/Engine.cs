@@ -481,13 +481,8 @@ namespace UnityEngine
         static float scale = 1;
 
         public static float deltaTime { get { return scale / Engine.FrameRate; } }
-        public static float unscaledDeltaTime { get { return 1f / Engine.FrameRate; } }
-        public static float fixedDeltaTime { get { return 0.02f; } set { } }
         public static float time { get { return (float)Engine.time; } }
         public static double timeAsDouble { get { return Engine.time; } }
-        public static float unscaledTime { get { return (float)Engine.frameCount / Engine.FrameRate; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get { return Engine.frameCount; } }
 
         public static float timeScale
@@ -499,7 +494,6 @@ namespace UnityEngine
 
     public static partial class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(string line)
         {
@@ -511,13 +505,10 @@ namespace UnityEngine
 
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("Exception: " + exception); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -525,7 +516,6 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
     }
 
     public partial class AsyncOperation : YieldInstruction
@@ -535,7 +525,6 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1 : 0; } }
         public bool allowSceneActivation { get; set; }
-        public int priority { get; set; }
 
         internal AsyncOperation()
         {
@@ -559,8 +548,6 @@ namespace UnityEngine.SceneManagement
     public partial struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return true; } }
-        public int buildIndex { get { return -1; } }
     }
 
     public static partial class SceneManager
@@ -575,9 +562,5 @@ namespace UnityEngine.SceneManagement
             Engine.RequestLoad(sceneName);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return Engine.RequestLoad(sceneName);
-        }
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public Transform transform { get { return trans; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
-        public bool isStatic { get; set; }
         public int layer { get; set; }
         public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
@@ -203,18 +202,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour && !c.destroyed)
-                {
-                    received |= Engine.CallMessage(c, methodName, value);
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
+            Deliver(new List<GameObject> { this }, "SendMessage", methodName, value, options);
         }
 
         public void BroadcastMessage(string methodName)
@@ -229,24 +217,26 @@ namespace UnityEngine
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
+            Deliver(trans.Subtree().FindAll(go => go.activeInHierarchy), "BroadcastMessage", methodName, parameter, options);
+        }
+
+        // Calls the method on every behaviour of the targets that has it.
+        static void Deliver(List<GameObject> targets, string kind, string methodName, object value, SendMessageOptions options)
+        {
             bool received = false;
-            foreach (GameObject go in trans.Subtree())
+            foreach (GameObject go in targets)
             {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
                 foreach (Component c in go.components.ToArray())
                 {
-                    if (c is MonoBehaviour && !c.destroyed)
+                    if (!c.destroyed)
                     {
-                        received |= Engine.CallMessage(c, methodName, parameter);
+                        received |= Engine.CallMessage(c, methodName, value);
                     }
                 }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+                Debug.LogError(kind + " " + methodName + " has no receiver!");
             }
         }
 

@@ -29,7 +29,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1;
-        public bool mute { get; set; }
 
         static AudioSource()
         {

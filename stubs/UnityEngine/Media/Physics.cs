@@ -118,47 +118,10 @@ namespace UnityEngine
         }
     }
 
-    public partial class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
-        {
-            distance = 0;
-            normal = Vector3.zero;
-            Vector3 s = transform.lossyScale;
-            float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-            Vector3 c = transform.TransformPoint(center);
-            Vector3 oc = ray.origin - c;
-            float b = Vector3.Dot(oc, ray.direction);
-            float disc = b * b - (Vector3.Dot(oc, oc) - r * r);
-            if (disc < 0)
-            {
-                return false;
-            }
-            float root = Mathf.Sqrt(disc);
-            float t = -b - root;
-            if (t < 0)
-            {
-                t = -b + root;
-                if (t < 0)
-                {
-                    return false;
-                }
-                t = 0;
-            }
-            distance = t;
-            normal = (ray.GetPoint(t) - c).normalized;
-            return true;
-        }
-    }
-
     public static partial class Physics
     {
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {

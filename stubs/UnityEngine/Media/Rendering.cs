@@ -89,71 +89,25 @@ namespace UnityEngine
 
     public partial class Material : Object
     {
-        public Material()
-        {
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            mainTexture = source.mainTexture;
-        }
-
         public Texture mainTexture { get; set; }
     }
 
     public partial class Renderer : Component
     {
-        Material shared;
-        bool instanced;
+        Material mat;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
-        public Material sharedMaterial
-        {
-            get { return shared; }
-            set
-            {
-                shared = value;
-                instanced = false;
-            }
-        }
-
-        // As in Unity, the first use of `material` gives this renderer its own copy.
+        // Each renderer (a clone too) has its own material, made on first use.
         public Material material
         {
-            get
-            {
-                if (!instanced)
-                {
-                    shared = shared != null ? new Material(shared) { name = shared.name + " (Instance)" } : new Material();
-                    instanced = true;
-                }
-                return shared;
-            }
-            set
-            {
-                shared = value;
-                instanced = true;
-            }
-        }
-
-        public Material[] materials
-        {
-            get { return new Material[] { material }; }
-            set { material = value != null && value.Length > 0 ? value[0] : null; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return shared != null ? new Material[] { shared } : new Material[0]; }
-            set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
+            get { return mat ?? (mat = new Material()); }
+            set { mat = value; }
         }
 
         protected internal override void OnCloned(Object original)
         {
-            instanced = false;
+            mat = mat != null ? new Material { name = mat.name, mainTexture = mat.mainTexture } : null;
         }
     }
 
@@ -161,7 +115,4 @@ namespace UnityEngine
     {
     }
 
-    public partial class SkinnedMeshRenderer : Renderer
-    {
-    }
 }

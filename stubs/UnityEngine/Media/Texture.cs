@@ -128,18 +128,6 @@ namespace UnityEngine
             return result;
         }
 
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length != pixels.Length)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                pixels[i] = Normalize(colors[i]);
-            }
-        }
-
         public Color32[] GetPixels32()
         {
             return (Color32[])pixels.Clone();
@@ -256,8 +244,6 @@ namespace UnityEngine
         {
             return ImageCodec.EncodePng(pixels, w, h, format != TextureFormat.RGB24);
         }
-
-        internal Color32[] RawPixels { get { return pixels; } }
 
         internal void SetRaw(Color32[] data, int width, int height)
         {
