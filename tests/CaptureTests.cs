@@ -7,16 +7,14 @@ using Xunit;
 namespace ArCards.Tests
 {
     // J25 screenshot and J26 video, clicked in the activated land world with a model shown.
-    public class CaptureTests : EngineTest
+    public class CaptureTests : HostTest
     {
         const string Sd = "/mnt/sdcard";
         readonly bool hadSd = Directory.Exists(Sd);
         readonly string[] before = Videos();
-        readonly Example.Host host;
 
         public CaptureTests()
         {
-            host = new Example.Host(Device);
             ActivateUtils.ActivateScene(SceneType.land);
             Run("scene Homepage", "wait 1", "click land", "wait 1", "found xingxing", "wait 1", "click BtnTool", "wait 0.5");
         }
@@ -38,14 +36,6 @@ namespace ArCards.Tests
         static string[] Videos()
         {
             return Directory.Exists(Sd) ? Directory.GetFiles(Sd, "*", SearchOption.AllDirectories) : new string[0];
-        }
-
-        void Run(params string[] commands)
-        {
-            foreach (string c in commands)
-            {
-                host.Execute(c);
-            }
         }
 
         static GameObject Get(string name)

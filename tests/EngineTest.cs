@@ -34,4 +34,23 @@ namespace ArCards.Tests
             }
         }
     }
+
+    // A test that plays the player's commands through the example host, on the same fresh device.
+    public abstract class HostTest : EngineTest
+    {
+        protected readonly Example.Host host;
+
+        protected HostTest()
+        {
+            host = new Example.Host(Device);
+        }
+
+        protected void Run(params string[] commands)
+        {
+            foreach (string c in commands)
+            {
+                host.Execute(c);
+            }
+        }
+    }
 }

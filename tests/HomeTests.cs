@@ -7,13 +7,10 @@ using Xunit;
 namespace ArCards.Tests
 {
     // The home page (J5-J12) and the play-time lock (J32), played through the Homepage scene.
-    public class HomeTests : EngineTest
+    public class HomeTests : HostTest
     {
-        readonly Example.Host host;
-
         public HomeTests()
         {
-            host = new Example.Host(Device);
             DropMe.dragFlag = false;
             EveryPlayBlackListManager.CanSendRequest = false;
             WindowsController.Instance = null;
@@ -23,14 +20,6 @@ namespace ArCards.Tests
             OFFManager.setting_isExtendedTracking = false;
             GlobalVal.OpenAsdie = true;
             LoadAr.scence = null;
-        }
-
-        void Play(params string[] lines)
-        {
-            foreach (string line in lines)
-            {
-                host.Execute(line);
-            }
         }
 
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
@@ -53,14 +42,14 @@ namespace ArCards.Tests
         // Holds the named shape of a lock for some seconds.
         void Hold(string shape, string seconds)
         {
-            Play("press " + shape, "wait " + seconds, "release " + shape);
+            Run("press " + shape, "wait " + seconds, "release " + shape);
         }
 
         // J5: a device language ui.xml lists becomes I2's language and CurLang.
         [Fact]
         public void ListedDeviceLanguageBecomesCurrent()
         {
-            Play("lang Korean", "scene Homepage");
+            Run("lang Korean", "scene Homepage");
 
             Assert.Equal("ko", LocalizationManager.CurrentLanguage);
             Assert.Equal("ko", PlayerPrefs.GetString("CurLang"));
@@ -70,12 +59,12 @@ namespace ArCards.Tests
         [Fact]
         public void UnlistedDeviceLanguageGivesEnglishAndSavedLangWins()
         {
-            Play("lang Japanese", "scene Homepage");
+            Run("lang Japanese", "scene Homepage");
             Assert.Equal("en", LocalizationManager.CurrentLanguage);
             Assert.Equal("en", PlayerPrefs.GetString("CurLang"));
 
             PlayerPrefs.SetString("lang", "es");
-            Play("lang Korean", "scene Homepage");
+            Run("lang Korean", "scene Homepage");
             Assert.Equal("es", LocalizationManager.CurrentLanguage);
         }
 
@@ -98,9 +87,9 @@ namespace ArCards.Tests
             foreach (string[] c in new[] { new[] { "land", "Ar_land" }, new[] { "vehicles", "Ar_vehicles" }, new[] { "qr", "CheckQRCode" }, new[] { "pet", "PetMode" }, new[] { "home", "Homepage" } })
             {
                 Main.sceneType = SceneType.unknow;
-                Play("scene Homepage", "click " + c[0]);
+                Run("scene Homepage", "click " + c[0]);
                 Assert.Equal("LoadAr", Scene);
-                Play("wait 0.2");
+                Run("wait 0.2");
                 Assert.Equal(c[1], Scene);
                 Assert.Equal(Main.SceneNameToType(c[1]), Main.sceneType);
             }
@@ -110,33 +99,33 @@ namespace ArCards.Tests
         [Fact]
         public void CarrierOpensChildLockAndTheNamedShapeLoadsVoiceScene()
         {
-            Play("scene Homepage", "net carrier", "click Voice", "wait 0.5");
+            Run("scene Homepage", "net carrier", "click Voice", "wait 0.5");
             Assert.Equal(Vector3.one, Scale("wifi"));
             Assert.Equal("You are on mobile data. Ask a grown-up to unlock.", Text("iswifi"));
             Assert.Equal("Press and hold the " + Childsuo.gra.ToString().ToLower(), Text("wifiTs"));
 
             Hold("wifi/" + Childsuo.gra, "1.6");
-            Play("wait 0.2");
+            Run("wait 0.2");
             Assert.Equal("voicescene", Scene);
         }
 
         [Fact]
         public void NoNetworkShowsTheErrorTipForThreeSecondsAndLanLoadsVoiceScene()
         {
-            Play("scene Homepage", "net none", "click Voice", "wait 0.5");
+            Run("scene Homepage", "net none", "click Voice", "wait 0.5");
             Assert.Equal(1, Scale("error_Tishi").x);
-            Play("wait 3");
+            Run("wait 3");
             Assert.Equal(0, Scale("error_Tishi").x);
             Assert.DoesNotContain("Loaded scene LoadAr", Log);
 
-            Play("net lan", "click Voice", "wait 0.2");
+            Run("net lan", "click Voice", "wait 0.2");
             Assert.Equal("voicescene", Scene);
         }
 
         [Fact]
         public void ShortHoldOrAnotherShapeKeepsTheChildLockShut()
         {
-            Play("scene Homepage", "net carrier", "click Voice");
+            Run("scene Homepage", "net carrier", "click Voice");
             string shape = Childsuo.gra.ToString();
             Hold("wifi/" + shape, "1.4");
             foreach (string other in new[] { "Triangle", "Circle", "Square" })
@@ -146,7 +135,7 @@ namespace ArCards.Tests
                     Hold("wifi/" + other, "2");
                 }
             }
-            Play("wait 0.2");
+            Run("wait 0.2");
             Assert.DoesNotContain("Loaded scene LoadAr", Log);
         }
 
@@ -154,20 +143,20 @@ namespace ArCards.Tests
         [Fact]
         public void DropSwapsSpritesAndButtonActions()
         {
-            Play("scene Homepage", "net none", "drop Start Voice");
+            Run("scene Homepage", "net none", "drop Start Voice");
             Assert.Equal("Voice", Sprite("StartPanel/Start"));
             Assert.Equal("Start", Sprite("StartPanel/Voice"));
 
-            Play("click Start");
+            Run("click Start");
             Assert.Equal("voicescene", LoadAr.scence);
-            Play("click Voice");
+            Run("click Voice");
             Assert.Equal("Ar_land", LoadAr.scence);
         }
 
         [Fact]
         public void SwapIsKeptWhenHomepageLoadsAgain()
         {
-            Play("scene Homepage", "drop Start Voice", "scene Homepage", "net none", "click Start");
+            Run("scene Homepage", "drop Start Voice", "scene Homepage", "net none", "click Start");
             Assert.Equal("voicescene", LoadAr.scence);
             Assert.Equal("Homepage", Scene);
         }
@@ -177,13 +166,13 @@ namespace ArCards.Tests
         public void SheetIsCopiedOnceAndShared()
         {
             string copy = Path.Combine(Application.persistentDataPath, "matGlobal_ocean.pdf");
-            Play("scene Homepage", "click print_ocean", "click share", "wait 0.1");
+            Run("scene Homepage", "click print_ocean", "click share", "wait 0.1");
             Assert.Equal("print_ocean", Sprite("preview"));
             Assert.Contains("android: share file " + copy, Log);
             Assert.Equal(File.ReadAllBytes(Path.Combine(Application.dataPath, "assets", "matGlobal_ocean.pdf")), File.ReadAllBytes(copy));
 
             File.WriteAllText(copy, "kept");
-            Play("click share", "wait 0.1");
+            Run("click share", "wait 0.1");
             Assert.Equal("kept", File.ReadAllText(copy));
         }
 
@@ -192,24 +181,24 @@ namespace ArCards.Tests
         public void SettingsShowSavedStateSaveStoresAndWorldFollows()
         {
             OFFManager.setting_isOpenShadow = true;
-            Play("scene Homepage", "click btn_setting", "wait 0.5");
+            Run("scene Homepage", "click btn_setting", "wait 0.5");
             Assert.Equal(30, Example.Host.Get("shadow/knob").transform.localPosition.x);
             Assert.Equal(-30, Example.Host.Get("tracking/knob").transform.localPosition.x);
 
-            Play("click shadow", "click tracking", "click narration", "click save", "wait 0.5");
+            Run("click shadow", "click tracking", "click narration", "click save", "wait 0.5");
             Assert.False(OFFManager.setting_isOpenShadow);
             Assert.True(OFFManager.setting_isExtendedTracking);
             Assert.False(GlobalVal.OpenAsdie);
             Assert.Equal(0, Scale("set").x);
 
-            Play("scene Ar_land");
+            Run("scene Ar_land");
             Assert.False(Example.Host.Get("ShadowPlane").activeSelf);
         }
 
         [Fact]
         public void CancelTurnsChangedTogglesBack()
         {
-            Play("scene Homepage", "click btn_setting", "click shadow", "click narration", "wait 0.5", "click cancel", "wait 0.5");
+            Run("scene Homepage", "click btn_setting", "click shadow", "click narration", "wait 0.5", "click cancel", "wait 0.5");
 
             Assert.Equal(-30, Example.Host.Get("shadow/knob").transform.localPosition.x);
             Assert.Equal(30, Example.Host.Get("narration/knob").transform.localPosition.x);
@@ -221,23 +210,23 @@ namespace ArCards.Tests
         [Fact]
         public void PanelsLinksFilmSoundAndIosButtons()
         {
-            Play("scene Homepage", "click btn_language", "wait 0.5");
+            Run("scene Homepage", "click btn_language", "wait 0.5");
             Assert.Equal(Vector3.one, Scale("lauguageWindow"));
-            Play("click lang_close", "wait 0.5");
+            Run("click lang_close", "wait 0.5");
             Assert.Equal(Vector3.zero, Scale("lauguageWindow"));
             Assert.False(Example.Host.Get("btn_iap_ios").activeSelf);
             Assert.Equal(new Vector3(800, 400, 0), Example.Host.Get("btn_print_ios").transform.position);
             Assert.Equal(new Vector3(-800, 400, 0), Example.Host.Get("btn_language").transform.position);
 
-            Play("lang ChineseSimplified", "click discover", "lang French", "click discover", "click btn_help");
+            Run("lang ChineseSimplified", "click discover", "lang French", "click discover", "click btn_help");
             Assert.Contains("Application.OpenURL: http://apps-cn.example/app/1000", Log);
             Assert.Contains("Application.OpenURL: https://games.example/home", Log);
             Assert.Contains("Handheld.PlayFullScreenMovie: obnotra.mp4", Log);
             Assert.Contains("play bu", Log);
 
-            Play("click explore");
+            Run("click explore");
             Assert.Equal("Browse", Scene);
-            Play("scene Homepage", "click btn_buy", "click toshop");
+            Run("scene Homepage", "click btn_buy", "click toshop");
             Assert.Equal("Shop", Scene);
         }
 
@@ -245,17 +234,17 @@ namespace ArCards.Tests
         [Fact]
         public void EscapeTwiceQuits()
         {
-            Play("scene Homepage", "key Escape", "wait 0.3", "key Escape");
+            Run("scene Homepage", "key Escape", "wait 0.3", "key Escape");
             Assert.False(host.Running);
             Engine.QuitRequested = false;
-            Play("scene CheckQRCode", "key Escape");
+            Run("scene CheckQRCode", "key Escape");
             Assert.False(host.Running);
         }
 
         [Fact]
         public void EscapeOnceOrTwiceFurtherApartDoesNotQuit()
         {
-            Play("scene Homepage", "key Escape", "wait 1.6", "key Escape", "wait 2");
+            Run("scene Homepage", "key Escape", "wait 1.6", "key Escape", "wait 2");
             Assert.True(host.Running);
         }
 
@@ -263,14 +252,14 @@ namespace ArCards.Tests
         [Fact]
         public void LockShowsAfterUseAndTheNamedShapeClosesIt()
         {
-            Play("scene Homepage");
+            Run("scene Homepage");
             ReventIndulgeSystemControl.Instance.curTim = 1199;
-            Play("wait 1.5");
+            Run("wait 1.5");
             Assert.Equal(1.5f, Scale("lock").x);
             Assert.Equal("Press and hold the " + Childsuo.gra.ToString().ToLower(), Text("lockTs"));
 
             Hold("lock/" + Childsuo.gra, "1.6");
-            Play("wait 0.5");
+            Run("wait 0.5");
             Assert.Equal(0, Scale("lock").x);
             Assert.InRange(ReventIndulgeSystemControl.Instance.curTim, 0, 1);
         }
@@ -278,17 +267,17 @@ namespace ArCards.Tests
         [Fact]
         public void LockOpensAt1200sClosesAfter180sAndSurvivesReload()
         {
-            Play("scene Homepage", "scene Homepage", "wait 0.1");
+            Run("scene Homepage", "scene Homepage", "wait 0.1");
             Assert.Single(Object.FindObjectsOfType<WindowsController>());
             ReventIndulgeSystemControl timer = ReventIndulgeSystemControl.Instance;
             Assert.True(timer);
 
             timer.curTim = 1199.9f;
-            Play("wait 0.2");
+            Run("wait 0.2");
             Assert.True(WindowsController.Instance.IsShow);
-            Play("wait 179.7");
+            Run("wait 179.7");
             Assert.True(WindowsController.Instance.IsShow);
-            Play("wait 0.5");
+            Run("wait 0.5");
             Assert.False(WindowsController.Instance.IsShow);
             Assert.InRange(timer.curTim, 0, 0.5f);
         }

@@ -10,13 +10,10 @@ using Xunit;
 namespace ArCards.Tests
 {
     // The worlds as the example builds them, driven by the player's commands (J13, J16-J24, J27, J28).
-    public class WorldTests : EngineTest
+    public class WorldTests : HostTest
     {
-        readonly Example.Host host;
-
         public WorldTests()
         {
-            host = new Example.Host(Device);
             GlobalVal.OpenAsdie = true;
         }
 
@@ -26,14 +23,6 @@ namespace ArCards.Tests
             ActivateUtils.ActivateScene(world);
             Run("scene " + Main.SceneTypeToName(world));
             Run(commands);
-        }
-
-        void Run(params string[] commands)
-        {
-            foreach (string c in commands)
-            {
-                host.Execute(c);
-            }
         }
 
         static GameObject Get(string name)

@@ -302,20 +302,20 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return TweenManager.To(target, () => target.localPosition.x, x =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = x;
-                target.localPosition = p;
-            }, endValue, duration);
+            return DOLocalMoveAxis(target, 0, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return TweenManager.To(target, () => target.localPosition.y, y =>
+            return DOLocalMoveAxis(target, 1, endValue, duration);
+        }
+
+        static Tweener DOLocalMoveAxis(Transform target, int axis, float endValue, float duration)
+        {
+            return TweenManager.To(target, () => target.localPosition[axis], v =>
             {
                 Vector3 p = target.localPosition;
-                p.y = y;
+                p[axis] = v;
                 target.localPosition = p;
             }, endValue, duration);
         }

@@ -28,18 +28,12 @@ namespace UnityEngine.UI
 {
     public abstract partial class LayoutGroup : UIBehaviour
     {
-        protected RectOffset m_Padding = new RectOffset();
-
-        public RectOffset padding
-        {
-            get { return m_Padding; }
-            set { m_Padding = value; }
-        }
+        public RectOffset padding { get; set; } = new RectOffset();
 
         protected internal override void OnCloned(Object original)
         {
             base.OnCloned(original);
-            m_Padding = new RectOffset(m_Padding.left, m_Padding.right, m_Padding.top, m_Padding.bottom);
+            padding = new RectOffset(padding.left, padding.right, padding.top, padding.bottom);
         }
     }
 
@@ -51,26 +45,8 @@ namespace UnityEngine.UI
             Vertical = 1
         }
 
-        private Vector2 m_CellSize = new Vector2(100, 100);
-        private Vector2 m_Spacing = Vector2.zero;
-        private Axis m_StartAxis = Axis.Horizontal;
-
-        public Vector2 cellSize
-        {
-            get { return m_CellSize; }
-            set { m_CellSize = value; }
-        }
-
-        public Vector2 spacing
-        {
-            get { return m_Spacing; }
-            set { m_Spacing = value; }
-        }
-
-        public Axis startAxis
-        {
-            get { return m_StartAxis; }
-            set { m_StartAxis = value; }
-        }
+        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
+        public Vector2 spacing { get; set; }
+        public Axis startAxis { get; set; }
     }
 }

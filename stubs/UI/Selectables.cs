@@ -31,25 +31,13 @@ namespace UnityEngine.UI
 
     public partial class Selectable : UIBehaviour
     {
-        private bool m_Interactable = true;
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        public ColorBlock colors
-        {
-            get { return m_Colors; }
-            set { m_Colors = value; }
-        }
+        public bool interactable { get; set; } = true;
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 
         // Its own flag and every enabled CanvasGroup above it must allow interaction.
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable)
+            if (!interactable)
             {
                 return false;
             }
@@ -73,20 +61,14 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
         protected internal override void OnCloned(Object original)
         {
             base.OnCloned(original);
             ButtonClickedEvent copy = new ButtonClickedEvent();
-            m_OnClick.CopyListenersTo(copy);
-            m_OnClick = copy;
+            onClick.CopyListenersTo(copy);
+            onClick = copy;
         }
     }
 

@@ -5,24 +5,15 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
-        BGRA32 = 14
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1
+        ARGB32 = 5
     }
 
     public partial class Texture : Object
     {
         public virtual int width { get { return 0; } set { } }
         public virtual int height { get { return 0; } set { } }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public partial class Texture2D : Texture
@@ -81,31 +72,17 @@ namespace UnityEngine
 
         Color32 Normalize(Color32 c)
         {
-            switch (format)
+            if (format == TextureFormat.RGB24)
             {
-                case TextureFormat.RGB24:
-                    c.a = 255;
-                    break;
-                case TextureFormat.Alpha8:
-                    c = new Color32(255, 255, 255, c.a);
-                    break;
+                c.a = 255;
             }
             return c;
         }
 
+        // Coordinates outside the texture repeat it, as the default wrap mode does.
         int Index(int x, int y)
         {
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                x = Mathf.Clamp(x, 0, w - 1);
-                y = Mathf.Clamp(y, 0, h - 1);
-            }
-            else
-            {
-                x = ((x % w) + w) % w;
-                y = ((y % h) + h) % h;
-            }
-            return y * w + x;
+            return ((y % h) + h) % h * w + ((x % w) + w) % w;
         }
 
         public Color GetPixel(int x, int y)
@@ -202,16 +179,13 @@ namespace UnityEngine
         // The pixels in this texture's format, rows from the bottom.
         public byte[] GetRawTextureData()
         {
-            int bpp = format == TextureFormat.Alpha8 ? 1 : format == TextureFormat.RGB24 ? 3 : 4;
+            int bpp = format == TextureFormat.RGB24 ? 3 : 4;
             byte[] data = new byte[pixels.Length * bpp];
             for (int i = 0, o = 0; i < pixels.Length; i++, o += bpp)
             {
                 Color32 c = pixels[i];
                 switch (format)
                 {
-                    case TextureFormat.Alpha8:
-                        data[o] = c.a;
-                        break;
                     case TextureFormat.RGB24:
                         data[o] = c.r;
                         data[o + 1] = c.g;
@@ -222,12 +196,6 @@ namespace UnityEngine
                         data[o + 1] = c.r;
                         data[o + 2] = c.g;
                         data[o + 3] = c.b;
-                        break;
-                    case TextureFormat.BGRA32:
-                        data[o] = c.b;
-                        data[o + 1] = c.g;
-                        data[o + 2] = c.r;
-                        data[o + 3] = c.a;
                         break;
                     default:
                         data[o] = c.r;
