@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static readonly Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
+        static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
         static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
         static string pendingScene;
         static AsyncOperation pendingOperation;
@@ -394,7 +394,7 @@ namespace UnityEngine
 
         static MethodInfo[] Find(Type type, string name)
         {
-            string key = type.FullName + "::" + name;
+            (Type, string) key = (type, name);
             MethodInfo[] found;
             if (!methods.TryGetValue(key, out found))
             {

@@ -130,13 +130,6 @@ namespace UnityEngine
         {
         }
 
-        void Resize(int width, int height)
-        {
-            w = Math.Max(1, width);
-            h = Math.Max(1, height);
-            pixels = new Color32[w * h];
-        }
-
         // Copies the screen rectangle (pixels, origin bottom left) to (destX, destY).
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
