@@ -58,8 +58,8 @@ public class Homepage_UGUI : MonoBehaviour {
 		Resources.UnloadUnusedAssets ();
 		Application.targetFrameRate = 30;
 		// A saved language wins; only on first run is the device language checked.
-		if (PlayerPrefs.GetString ("lang", "none") != "none") {
-			LocalizationManager.CurrentLanguage = PlayerPrefs.GetString ("lang");
+		if (PlayerPrefs.GetString ("CurLang", "none") != "none") {
+			LocalizationManager.CurrentLanguage = PlayerPrefs.GetString ("CurLang");
 		} else {
 			CheckLocalLang2 ();
 		}
@@ -387,8 +387,8 @@ public class Homepage_UGUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Uses the device language if it is in the XML list, otherwise English; nothing is saved to
-	/// "lang" here.
+	/// Uses the device language if it is in the XML list, otherwise English, and saves it as
+	/// "CurLang".
 	/// </summary>
 	private void CheckLocalLang2() 
 	{

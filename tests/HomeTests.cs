@@ -57,13 +57,13 @@ namespace ArCards.Tests
         }
 
         [Fact]
-        public void UnlistedDeviceLanguageGivesEnglishAndSavedLangWins()
+        public void UnlistedDeviceLanguageGivesEnglishAndSavedLanguageWins()
         {
             Run("lang Japanese", "scene Homepage");
             Assert.Equal("en", LocalizationManager.CurrentLanguage);
             Assert.Equal("en", PlayerPrefs.GetString("CurLang"));
 
-            PlayerPrefs.SetString("lang", "es");
+            PlayerPrefs.SetString("CurLang", "es");
             Run("lang Korean", "scene Homepage");
             Assert.Equal("es", LocalizationManager.CurrentLanguage);
         }

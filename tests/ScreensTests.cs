@@ -1,5 +1,6 @@
 using System;
 using Example;
+using I2.Loc;
 using SIS;
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,6 +58,13 @@ namespace ArCards.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("lan_es"));
             Assert.Equal("no", PlayerPrefs.GetString("setting"));
             Assert.Contains("Loaded scene Homepage", Log);
+            Assert.Equal("ko", LocalizationManager.CurrentLanguage);
+
+            new Host(Device);
+            Load("Logo");
+            Engine.Run(4.5f);
+            Assert.Equal("ko", LocalizationManager.CurrentLanguage);
+            Assert.Equal("네트워크 오류입니다. 다시 시도하세요.", Find<Text>("error_text").text);
         }
 
         // The language comes from the number in the button's name; only BuyingOK stores it as bought.
