@@ -26,8 +26,7 @@ public class AnimatorCtl_vehicles : MonoBehaviour
             return;
         }
 
-        // The name voice sets its own clip before every play, so it can share this source.
-        audioVoice.clip = clip;
-        audioVoice.Play();
+        // A one-shot, so the name voice MyAnimal started on this source goes on.
+        audioVoice.PlayOneShot(clip);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using EasyAR;
 using FMODUnity;
 using UnityEngine;
@@ -35,26 +34,6 @@ namespace ArCards.Tests
             return Get(model + "/model").GetComponent<Animator>().currentStateName;
         }
 
-        // Silent 4 s sound art at these Resources paths, beside the shipped resources.
-        void Clips(params string[] paths)
-        {
-            string res = Path.Combine(Device, "Resources");
-            Directory.CreateDirectory(res);
-            foreach (string f in Directory.GetFiles(Engine.ResourcesFolder))
-            {
-                File.Copy(f, Path.Combine(res, Path.GetFileName(f)));
-            }
-            foreach (string p in paths)
-            {
-                string file = Path.Combine(res, p + ".wav");
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                byte[] wav = new byte[44 + 4 * 8000];
-                BitConverter.GetBytes(8000).CopyTo(wav, 28);
-                File.WriteAllBytes(file, wav);
-            }
-            Engine.ResourcesFolder = res;
-        }
-
         // J13: found cards reveal their models 2 s apart, at most 5, saying their name, with effect and buttons.
         [Fact]
         public void FoundCardsRevealModelsTwoSecondsApartAtMostFive()
@@ -62,7 +41,7 @@ namespace ArCards.Tests
             string[] cards = { "xingxing", "xiong", "shizi", "laohu", "beijixiong", "haishi" };
             Play(SceneType.land, Array.ConvertAll(cards, c => "found " + c));
             Assert.True(Get("xingxing").activeSelf);
-            Assert.Contains("nothing at audio/xingxing_en", Log);
+            Assert.Contains("play xingxing_en", Log);
             Assert.True(Get("BtnAnimation").GetComponent<Button>().interactable);
             Assert.True(Get("BtnRecord").GetComponent<Button>().interactable);
             Run("wait 1.7");
@@ -197,7 +176,6 @@ namespace ArCards.Tests
         [Fact]
         public void TappedModelBecomesCurrentAndRoars()
         {
-            Clips("Aside/laohu_jieshao_cn");
             Play(SceneType.land, "click voice_cn", "found xiong", "found laohu", "wait 2.1");
             Assert.Equal("laohu", Main.Instance.CurrentAnimal.name);
 
@@ -304,10 +282,11 @@ namespace ArCards.Tests
 
             Run("click voice_ja", "wait 0.6");
             Assert.Equal(-900, panel.localPosition.y, 1);
-            Assert.Contains("nothing at voice_v1.2/land/xiong_ja", Log);
-            Assert.Contains("nothing at voice_v1.2/land/xiong_jieshao_ja", Log);
+            Assert.Contains("play xiong_ja", Log);
             Run("click BtnVoice", "wait 0.6", "tap floor 0 0 0", "wait 0.6");
             Assert.Equal(-900, panel.localPosition.y, 1);
+            Run("wait 3.3");
+            Assert.Equal("xiong_jieshao_ja", Get("Main").GetComponent<AudioSource>().clip.name);
         }
 
         // J22: vehicles fall back to en from other languages and slide their panel 330.
@@ -317,7 +296,7 @@ namespace ArCards.Tests
             I2.Loc.LocalizationManager.CurrentLanguage = "es";
             Play(SceneType.vehicles, "found kache", "click BtnVoice", "wait 0.6");
             Assert.Equal(VoiceLanguage.en, VoicePanel.Instance.CurrentVoiceLanguage);
-            Assert.Contains("nothing at audio_vehicles/kache/Sounds/kache_en", Log);
+            Assert.Contains("play kache_en", Log);
             Assert.Equal(-900 + 330, Get("VoicePanel").transform.localPosition.y, 1);
 
             Run("scene Ar_land");
@@ -328,7 +307,6 @@ namespace ArCards.Tests
         [Fact]
         public void NarrationPlaysFiveSecondsAfterModelBecomesCurrent()
         {
-            Clips("Aside/xiong_jieshao_cn", "Aside/laohu_jieshao_cn", "Aside/kache_jieshao_cn");
             Play(SceneType.land, "click voice_cn", "found xiong", "wait 4.9");
             AudioSource narration = Get("Main").GetComponent<AudioSource>();
             Assert.False(narration.isPlaying);
@@ -356,7 +334,10 @@ namespace ArCards.Tests
             StudioEventEmitter sea = Get("emitterSea").GetComponent<StudioEventEmitter>();
             Assert.True(sea.IsPlaying());
             Assert.Equal("start", State("fanchuan"));
-            Assert.Equal("fanchuan_start", Get("fanchuan").GetComponent<AudioSource>().clip.name);
+            AudioSource voice = Get("fanchuan").GetComponent<AudioSource>();
+            Assert.Equal("fanchuan_en", voice.clip.name);
+            Assert.True(voice.isPlaying);
+            Assert.Contains("play fanchuan_start", Log);
 
             Run("found zixingche", "wait 2");
             Assert.True(Array.TrueForAll(emitters, e => !e.IsPlaying()));
