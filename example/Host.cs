@@ -79,6 +79,13 @@ namespace Example
                 case "lang":
                     Engine.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), p[1], true);
                     return;
+                case "recording":
+                    Everyplay.HostSetRecordingSupported(p[1] != "off");
+                    return;
+                case "screen":
+                    Engine.ScreenWidth = int.Parse(p[1]);
+                    Engine.ScreenHeight = int.Parse(p[2]);
+                    return;
                 case "camera":
                     ShowQr(line.Substring(line.IndexOf(p[1]) + p[1].Length).Trim());
                     return;
@@ -205,6 +212,11 @@ namespace Example
             if (audio != null)
             {
                 sb.Append(" clip=").Append(audio.clip != null ? audio.clip.name : "none").Append(" playing=").Append(audio.isPlaying);
+            }
+            GridLayoutGroup grid = go.GetComponent<GridLayoutGroup>();
+            if (grid != null)
+            {
+                sb.Append(" spacing=").Append(grid.spacing);
             }
             Animator animator = go.GetComponent<Animator>();
             if (animator != null)

@@ -66,21 +66,22 @@ public class BoxPanel : MonoBehaviour
 
     public void BtnSwitchCam()
     {
+        Main.Instance.OnBtnSwitchCam();
     }
 
     public void BtnScreenshot()
     {
-        
+        OnSaveScreenshotPress();
     }
 
     public void BtnRecordVideo()
     {
-
+        VideoControll.Instance.btn_start.onClick.Invoke();
     }
 
     public void BtnRefound()
     {
-
+        StartCoroutine(Main.Instance.ResetTracker());
     }
 
 

@@ -126,8 +126,7 @@ namespace ArCards.Tests
         [Fact]
         public void UnsupportedDeviceShowsTipAndGivesButtonsBack()
         {
-            Everyplay.HostSetRecordingSupported(false);
-            Run("click BtnRecord", "wait 0.5");
+            Run("recording off", "click BtnRecord", "wait 0.5");
             Assert.Equal("This device cannot record video", Tip);
             Assert.False(Get("Countdown").activeSelf || Get("BtnSave").activeInHierarchy);
             Assert.True(Usable("BtnRecord") && Usable("BtnScreenshot"));

@@ -2,6 +2,7 @@ using System.IO;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace ArCards.Tests
@@ -206,7 +207,7 @@ namespace ArCards.Tests
             Assert.True(GlobalVal.OpenAsdie);
         }
 
-        // J11: panels scale open and shut, links, film, sound, the iOS buttons, Browse and Shop.
+        // J11: panels scale open and shut, links, film, sound, the iOS buttons, Browse, Shop and a wide screen.
         [Fact]
         public void PanelsLinksFilmSoundAndIosButtons()
         {
@@ -228,6 +229,9 @@ namespace ArCards.Tests
             Assert.Equal("Browse", Scene);
             Run("scene Homepage", "click btn_buy", "click toshop");
             Assert.Equal("Shop", Scene);
+
+            Run("screen 2340 1080", "scene Homepage");
+            Assert.Equal(new Vector2(0, 10), Example.Host.Get("worlds").GetComponent<GridLayoutGroup>().spacing);
         }
 
         // J12: Escape twice within 1.5 s on Homepage quits, once on CheckQRCode too.

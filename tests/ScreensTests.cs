@@ -1,7 +1,6 @@
 using System;
 using Example;
 using I2.Loc;
-using SIS;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -122,7 +121,6 @@ namespace ArCards.Tests
             Click("Restore");
             Assert.Equal("Please wait...", Find<Text>("RestoreText").text);
             Assert.True(PgSingleton<RestoreStateMgr>.Instance.InRestoreState);
-            Assert.False(IAPManager.isPurchased("mat_sky"));
             ShopManagers.instance.BuyRsult("erweima_jihuoshibai1");
             Engine.Run(1.2f);
             Assert.Equal("Network error. Please try again.", Find<Text>("RestoreText").text);

@@ -347,7 +347,7 @@ namespace ArCards.Tests
             Assert.False(sea.IsPlaying());
         }
 
-        // J27: the side panel slides 100 left and back; the tool boxes stack and fold their buttons.
+        // J27: the side panel slides 100 left and back; the tool boxes stack and fold their buttons; the box's screenshot shows the confirm panel.
         [Fact]
         public void SidePanelSlidesAndToolBoxesStackTheirButtons()
         {
@@ -365,6 +365,9 @@ namespace ArCards.Tests
             }
             Assert.Equal("tool_on", Get("BtnTool").GetComponent<Image>().sprite.name);
             Assert.Equal("box_open", Get("BtnBox").GetComponent<Image>().sprite.name);
+            Run("click BoxScreenshot", "wait 0.5");
+            Assert.True(Get("ConfirmPanel").activeSelf);
+            Run("click BtnCancel", "wait 0.5");
             Run("click BtnTool", "click BtnBox", "wait 0.5");
             Assert.True(Array.TrueForAll(tools, t => Get(t).transform.localPosition.y == -300 && Get(t).transform.localScale.x == 0));
             Assert.Equal("tool_off", Get("BtnTool").GetComponent<Image>().sprite.name);

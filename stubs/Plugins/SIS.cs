@@ -57,12 +57,6 @@ namespace SIS
         {
             Debug.Log("SIS restore transactions: nothing to restore");
         }
-
-        // Nothing is ever bought here: every product is unpaid.
-        public static bool isPurchased(string productId)
-        {
-            return false;
-        }
     }
 
     public partial class IAPGroup

@@ -50,8 +50,8 @@ namespace UnityEngine
 
     public static partial class Screen
     {
-        public static int width { get { return 1920; } }
-        public static int height { get { return 1080; } }
+        public static int width { get { return Engine.ScreenWidth; } }
+        public static int height { get { return Engine.ScreenHeight; } }
         public static int sleepTimeout { get; set; }
     }
 

@@ -24,6 +24,8 @@ namespace UnityEngine
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage Language = SystemLanguage.English;
         public static string DeviceModel = "Stand-in Phone";
+        public static int ScreenWidth = 1920;
+        public static int ScreenHeight = 1080;
         public static bool QuitRequested;
 
         internal static event Action TweenStep;
@@ -75,6 +77,8 @@ namespace UnityEngine
             Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Language = SystemLanguage.English;
             DeviceModel = "Stand-in Phone";
+            ScreenWidth = 1920;
+            ScreenHeight = 1080;
             resourcesFolder = null;
             PlayerPrefs.Reload();
             Input.EndFrame();
