@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 public class AdLoader : MonoBehaviour
 {
@@ -39,7 +40,7 @@ public class AdLoader : MonoBehaviour
         string ver_path = AdUtils.GetLocalPath("version",lang);
         
         if(string.IsNullOrEmpty(ver_path)||string.IsNullOrEmpty(ad_path)){
-            yield return null;
+            yield break;
         }
 
         text.text = lang;
@@ -56,9 +57,9 @@ public class AdLoader : MonoBehaviour
                 string[] arr = ta.text.Trim().Split('\t');
     
                 url = arr[1];
-                if(arr.Length>2){
-                    float ver_now = Convert.ToSingle("2.1");
-                    float ver_latest = Convert.ToSingle(arr[3]);
+                if(arr.Length>5){
+                    float ver_now = Convert.ToSingle("2.1", CultureInfo.InvariantCulture);
+                    float ver_latest = Convert.ToSingle(arr[3], CultureInfo.InvariantCulture);
                     if(ver_now < ver_latest){
                         url = arr[1];
                         button_text.text = arr[2];

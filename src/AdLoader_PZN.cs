@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -76,7 +77,7 @@ public class AdLoader_PZN : MonoBehaviour
 
         if (string.IsNullOrEmpty(ver_path) || string.IsNullOrEmpty(ad_path))
         {
-            yield return null;
+            yield break;
         }
 
         text.text = lang;
@@ -97,10 +98,10 @@ public class AdLoader_PZN : MonoBehaviour
                 Debug.Log("downloaded ver_path, content = " + ta.text);
                 string[] arr = ta.text.Trim().Split(AdUtils.tab);
                 this.url = arr[1];
-                if (arr.Length > 2)
+                if (arr.Length > 5)
                 {
                     float ver_now = AdUtils.GetCurVersion(AdUtils.product_pzn);
-                    float ver_latest = Convert.ToSingle(arr[3]);
+                    float ver_latest = Convert.ToSingle(arr[3], CultureInfo.InvariantCulture);
                     if (ver_now < ver_latest)
                     {
                         this.url = arr[1];

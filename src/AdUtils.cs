@@ -4,6 +4,7 @@ using System.Net;
 using System.IO;
 using LitJson;
 using System.Collections.Generic;
+using System.Globalization;
 
 public static class AdUtils
 {
@@ -347,26 +348,35 @@ public static class AdUtils
         {
             if (pid == product_mb)
             {
-                cur_ver = Convert.ToSingle(current_version_mb_debug);
+                cur_ver = ToVersion(current_version_mb_debug);
             }
             else if (pid == product_pzn)
             {
-                cur_ver = Convert.ToSingle(current_version_pzn_debug);
+                cur_ver = ToVersion(current_version_pzn_debug);
             }
         }
         else
         {
             if (pid == product_mb)
             {
-                cur_ver = Convert.ToSingle(current_version_mb);
+                cur_ver = ToVersion(current_version_mb);
             }
             else if (pid == product_pzn)
             {
-                cur_ver = Convert.ToSingle(current_version_pzn);
+                cur_ver = ToVersion(current_version_pzn);
             }
         }
 
         return cur_ver;
+    }
+
+    /// <summary>
+    /// The major.minor part of a version such as "3.0.1", read alike on every device culture.
+    /// </summary>
+    static float ToVersion(string version)
+    {
+        string[] parts = version.Split('.');
+        return Convert.ToSingle(parts.Length > 1 ? parts[0] + "." + parts[1] : parts[0], CultureInfo.InvariantCulture);
     }
     #endregion
 
@@ -407,11 +417,11 @@ public static class AdUtils
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(ipHost);
             request.Timeout = 5000;
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream stream = response.GetResponseStream();
+            using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using Stream stream = response.GetResponseStream();
 
             //以流的方式读取
-            StreamReader reader = new StreamReader(stream);
+            using StreamReader reader = new StreamReader(stream);
             string output = reader.ReadToEnd();
             Debug.Log("adlog: read ip information from server, output = " + output);
             JsonData obj = JsonMapper.ToObject(output);
@@ -449,11 +459,11 @@ public static class AdUtils
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(ipHost);
             request.Timeout = 5000;
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream stream = response.GetResponseStream();
+            using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using Stream stream = response.GetResponseStream();
 
             //以流的方式读取
-            StreamReader reader = new StreamReader(stream);
+            using StreamReader reader = new StreamReader(stream);
             string output = reader.ReadToEnd();
             Debug.Log("adlog: read ip information from server, output = " + output);
             JsonData obj = JsonMapper.ToObject(output);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -69,8 +70,8 @@ public class Downloader : MonoBehaviour
             this.ver_infile = Convert.ToInt32(arr[0]);
             if (arr.Length > 3)
             {
-                float latest_ver = Convert.ToSingle(arr[3]);
-                float cur_ver = Convert.ToSingle(AdUtils.current_version);
+                float latest_ver = Convert.ToSingle(arr[3], CultureInfo.InvariantCulture);
+                float cur_ver = Convert.ToSingle(AdUtils.current_version, CultureInfo.InvariantCulture);
                 if (cur_ver >= latest_ver)
                 {
                     this.ad_path = AdUtils.GetOnlinePath2(AdUtils.ad_name, lang);
@@ -105,8 +106,8 @@ public class Downloader : MonoBehaviour
                 PlayerPrefs.Save();
                 Debug.Log(string.Format("Downloaded completed. version = {0} @ path = {1}", version, ad_path));
                 text.text += string.Format(" Downloaded completed, version = {0}, path = {1}", version, ad_path);
+                www.assetBundle.Unload(false);
             }
-            www.assetBundle.Unload(false);
         }
     }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -88,7 +89,7 @@ public class Downloader_PZN : MonoBehaviour {
 
 			if (arr.Length > 3)
 			{
-				float latest_ver = Convert.ToSingle(arr[3]);
+				float latest_ver = Convert.ToSingle(arr[3], CultureInfo.InvariantCulture);
 				float cur_ver = AdUtils.GetCurVersion("pzn");
 				if (cur_ver >= latest_ver)
 				{
@@ -134,9 +135,8 @@ public class Downloader_PZN : MonoBehaviour {
 				
 				Debug.Log(string.Format("Downloaded completed. version = {0} @ path = {1}", version, ad_path));
 				text.text += string.Format(" Downloaded completed, version = {0}, path = {1}", version, ad_path);
+				www.assetBundle.Unload(false);
 			}
-			
-			www.assetBundle.Unload(false);
 		}
 	}
 }

@@ -25,11 +25,12 @@ public class DropMe : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPointe
 	public Sprite temp1,temp2;
 
 	/// <summary>
-	/// Adds listeners without removing any, so each extra enable stacks another handler and one
-	/// click can run it twice.
+	/// Listeners are cleared first, so each enable wires one handler per button.
 	/// </summary>
 	public void OnEnable()
 	{
+		btn_Start.onClick.RemoveAllListeners ();
+		btn_voice.onClick.RemoveAllListeners ();
 		if (dragFlag)
 		{
 			btn_Start.onClick.AddListener(home_ugui.ChangeLoaderS);
@@ -49,6 +50,10 @@ public class DropMe : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPointe
 
 	public void OnDrop(PointerEventData data)
 	{
+		if(GetDropSprite(data) == null)
+		{
+			return;
+		}
 		Change_X(data);
 		// Flipped after Change_X, which therefore reads the state before the drop and wires the
 		// buttons for the state after it.

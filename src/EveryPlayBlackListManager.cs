@@ -193,6 +193,7 @@ public class EveryPlayBlackListManager : MonoBehaviour
         {
             Debug.Log("error:" + v.error);
             callBack(false);
+            v.Dispose();
             yield break;
         }
         if (v.isDone)
@@ -200,15 +201,20 @@ public class EveryPlayBlackListManager : MonoBehaviour
             JsonObject data = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(v.text);
             int newVersion = int.Parse(data["everyplayblackListVersion"].ToString());
             Debug.Log(newVersion+ " version " + curVersion);
-            // The new version file is saved before the list is downloaded, so if that download
-            // fails, the next run sees the version as current; the missing-file branch below still
-            // covers a list that was never written.
+            // The new version file is saved only once the list is downloaded, so a failed download
+            // is tried again on the next run.
             if (newVersion > curVersion)
             {
                 string ph = GetSavePath(versionTxtName);
-                WriteFile(v.bytes, ph);
-                Debug.Log("Save Path" + ph);
-                yield return StartCoroutine(DownLoadEveryDetailFromNet(callBack));
+                yield return StartCoroutine(DownLoadEveryDetailFromNet((isOk) =>
+                {
+                    if (isOk)
+                    {
+                        WriteFile(v.bytes, ph);
+                        Debug.Log("Save Path" + ph);
+                    }
+                    callBack(isOk);
+                }));
             }
             else if (!File.Exists(GetFilePath(blackListTxtName)))
             {
@@ -224,8 +230,8 @@ public class EveryPlayBlackListManager : MonoBehaviour
         {
             callBack(false);
         }
-        // Any asset bundle is unloaded and the request disposed only on paths that do not break
-        // out early.
+        // Any asset bundle is unloaded on paths that do not break out early; the request is
+        // disposed on every path.
         if (v.assetBundle)
         {
             v.assetBundle.Unload(true);
@@ -252,6 +258,7 @@ public class EveryPlayBlackListManager : MonoBehaviour
         {
             Debug.Log("error:" + v.error);
             callBack(null, true);
+            v.Dispose();
             yield break;
         }
         if (v.isDone)
@@ -278,6 +285,7 @@ public class EveryPlayBlackListManager : MonoBehaviour
         {
             Debug.Log("error:" + v.error);
             callBack(false);
+            v.Dispose();
             yield break;
         }
         if (v.isDone)

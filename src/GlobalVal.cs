@@ -4,6 +4,7 @@ using Mono.Xml;
 using System.Text;
 using System.Security;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Static store for config parsed from the "ui" resource and for language choices kept in
@@ -141,9 +142,9 @@ public class GlobalVal
 				string _name = _child.Attribute ("name");
 				string _rotation = _child.Attribute("rotation");
 			
-				// Uses the current culture. A missing attribute gives 0, and text that is not a
-				// number throws FormatException.
-				float fRotation = Convert.ToSingle(_rotation);
+				// Read alike on every device culture. A missing attribute gives 0, and text that is
+				// not a number throws FormatException.
+				float fRotation = Convert.ToSingle(_rotation, CultureInfo.InvariantCulture);
 
 
 				// A repeated name throws ArgumentException and stops the rest of the parse.
@@ -400,7 +401,8 @@ public class GlobalVal
 	public static void AddAudioLang(string _langname)
 	{
 		string[] mlang = GetAudioLang ();
-		if (mlang == null) {
+		// A stored "" (every name removed) holds no language either.
+		if (mlang == null || (mlang.Length == 1 && mlang[0] == string.Empty)) {
 			SetAudioLang(new string[]{_langname});
 			return;
 		}

@@ -21,9 +21,9 @@ public static class IAPUtils
             HttpWebRequest webRequest = (HttpWebRequest)HttpWebRequest.Create(url);
             //设置超时时间
             webRequest.Timeout = 5000;
-            HttpWebResponse httpWebResponse = (HttpWebResponse)webRequest.GetResponse();
-            Stream stream = httpWebResponse.GetResponseStream();
-            StreamReader streamReader = new StreamReader(stream);
+            using HttpWebResponse httpWebResponse = (HttpWebResponse)webRequest.GetResponse();
+            using Stream stream = httpWebResponse.GetResponseStream();
+            using StreamReader streamReader = new StreamReader(stream);
             string responseFromServer = streamReader.ReadToEnd();
             Debug.Log("dev: read ip information from server, output = " + responseFromServer);
             JsonData jsonObj = JsonMapper.ToObject(responseFromServer);

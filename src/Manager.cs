@@ -6,6 +6,7 @@ public bool en;
 
 public Texture2D iso,change,english,motion;
 public GameObject[] cards;
+GUISkin skin;
 // Use this for initialization
 void Start () {
 	Rect rect=GetComponent<Camera>().pixelRect;
@@ -40,7 +41,9 @@ void OnGUI()
 		float btnMotionW = 444f * resX;
 		float btnMotionH = 444f * resY;
 
-	GUI.skin = new GUISkin ();
+	if (skin == null)
+		skin = new GUISkin ();
+	GUI.skin = skin;
 	GUI.DrawTexture(new Rect(0,0,width,height), iso);
 	if(GUI.Button(new Rect(btnLaungageX,btnLaungageY,btnLaungageW, btnLaungageH),en?change:english))
 		ChangeLanguage();

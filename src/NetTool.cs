@@ -26,7 +26,7 @@ public class NetTool {
 		Debug.Log(sp1);
 
 		string address = "http://1111.ip138.com/ic.asp";
-		WWW www = new WWW(address);
+		using WWW www = new WWW(address);
 		// Time.time is scaled, so the 10-second limit stretches or freezes with Time.timeScale.
 		float starttime = Time.time;
 		while(!www.isDone) {   

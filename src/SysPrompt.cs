@@ -75,6 +75,8 @@ public class SysPrompt : MonoBehaviour
     void OnEnable() {
 		ClearStaticPrompt ();
 		ClearLoopPrompt ();
+		// Deactivation stops a waiting timed prompt before it clears its flag.
+		IsThreadPrompt = false;
 	}
 
     public void ResetPetName()

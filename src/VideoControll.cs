@@ -88,6 +88,7 @@ class VideoControll : MonoBehaviour
 		if (ui != null ) {
 			ui.alpha = 1;
 		}
+		Destroy(sharePicture);
 		sharePicture = image;
 
 		// Takes every second pixel in both directions, so the saved picture is half-size. For
@@ -323,6 +324,9 @@ class VideoControll : MonoBehaviour
 		// Turns the app's files directory into its cache sibling. Only the first session folder is
 		// used as the source of the recording.
 		string sessionPath = Application.persistentDataPath.Replace("files", "cache") + "/sessions";
+		if(!System.IO.Directory.Exists(sessionPath)) {
+			return false;
+		}
 		var dirs = System.IO.Directory.GetDirectories(sessionPath);
 		if(dirs.Length > 0) {
 			path = dirs[0];
@@ -361,7 +365,7 @@ class VideoControll : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		if (!isSavePicOrVideo) {
 			isRecording = false;
-			StartCoroutine (SaveVideo (DateTime.Now.ToString ("hh-mm-ss_dd-MM-yy")));
+			StartCoroutine (SaveVideo (DateTime.Now.ToString ("HH-mm-ss_dd-MM-yy")));
 		} else {
 			ScreenshotManager.instance.waitForYesToSaveScreenShot = 1;
 		}
@@ -579,8 +583,12 @@ class VideoControll : MonoBehaviour
 		btn_start.onClick.RemoveAllListeners();
 		btn_cancel.onClick.RemoveAllListeners();
 		btn_share.onClick.RemoveAllListeners();
+		btn_saveImag.onClick.RemoveAllListeners();
+		UIButtonControll.onClick.RemoveAllListeners();
+		btn_Reset.onClick.RemoveAllListeners();
 		ScreenshotManager.OnScreenshotTaken -= ScreenshotTaken;
 		ScreenshotManager.OnScreenshotSaved -= ScreenshotSaved;
+		Everyplay.ReadyForRecording -= ReadyForRecording;
 	}
 
 	void Update()
@@ -609,6 +617,7 @@ class VideoControll : MonoBehaviour
 			// 7.5 s gives a size of 0.5.
 			sroll.size = (time / maxTime);
 			if(time >= maxTime) {
+				isStart = false;
 				StartCoroutine(EndRecod());
 				sroll.gameObject.SetActive(false);
 			}

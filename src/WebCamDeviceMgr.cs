@@ -79,6 +79,17 @@ public class WebCamDeviceMgr : MonoBehaviour
     }
 
     /// <summary>
+    /// Playback starts again when the object is enabled after OnDisable stopped it.
+    /// </summary>
+    void OnEnable()
+    {
+        if (webcamTexture != null && !webcamTexture.isPlaying)
+        {
+            webcamTexture.Play();
+        }
+    }
+
+    /// <summary>
     /// Stopping playback releases the camera while this object is disabled.
     /// </summary>
     void OnDisable()
@@ -152,13 +163,12 @@ public class WebCamDeviceMgr : MonoBehaviour
             image.ReadPixels(rectScane, 0, 0);
             image.Apply();
 
+            // The previous capture is destroyed when this one replaces it, to stop textures
+            // piling up.
+            Destroy(displayScanPic.material.mainTexture);
             displayScanPic.material.mainTexture = image;
             //从截取的图像中提取Binarizer类
             BinaryBitmap = new BinaryBitmap(new HybridBinarizer(new RGBLuminanceSource(image.GetRawTextureData(), width, height, RGBLuminanceSource.BitmapFormat.ARGB32)));
-
-            // Each grab allocates a new Texture2D, so it is destroyed here to stop textures piling
-            // up.
-            Destroy(image);
         }
     }
 

@@ -110,6 +110,10 @@ namespace ArCards.Tests
             Engine.Run(1);
             Assert.False(Host.Get("wait_label").activeSelf);
 
+            // The scan camera disabled and enabled again plays and scans anew.
+            GameObject cam = Host.Get("ScanCamera");
+            cam.SetActive(false);
+            cam.SetActive(true);
             Host.ShowQr("12345");
             Engine.Run(1);
             Assert.Equal("Invalid activation code.", Text("wait_label"));

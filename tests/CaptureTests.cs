@@ -105,7 +105,10 @@ namespace ArCards.Tests
             Assert.Contains("ScreenshotManager: not saved", Log);
             Assert.False(Directory.Exists(Path.Combine(Device, "DCIM")));
             Assert.False(Get("ConfirmPanel").activeSelf);
-            Run("click BtnRecord", "wait 19.5", "click BtnCancel", "wait 2");
+            // Cancelled as soon as the 15 s recording asks, the question does not come back.
+            Run("click BtnRecord", "wait 18.95");
+            Assert.True(Get("ConfirmPanel").activeSelf);
+            Run("click BtnCancel", "wait 2");
             Assert.False(Get("ConfirmPanel").activeSelf);
             Assert.Empty(Videos().Except(before));
             Assert.True(Usable("BtnRecord") && Usable("BtnScreenshot") && Usable("BtnBack"));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,21 @@ namespace ArCards.Tests
 
         // What the engine and the project printed so far.
         protected string Log { get { return log.ToString(); } }
+
+        // Runs the check on a device set to another culture (a comma as decimal separator for de-DE).
+        protected static void InCulture(string name, Action check)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try
+            {
+                check();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
 
         public virtual void Dispose()
         {

@@ -34,7 +34,7 @@ namespace ArCards.Tests
             GlobalVal.alllanguage.Clear();
             GlobalVal.tryanimal.Clear();
 
-            GlobalVal.ReadXml();
+            InCulture("de-DE", GlobalVal.ReadXml);
             GlobalVal.ReadXml();
 
             Assert.Equal("Audio/en/land/lion", GlobalVal.dicaudio_path["lion"]["en"]);
@@ -43,6 +43,7 @@ namespace ArCards.Tests
             Assert.Equal(new[] { "zh", "ja" }, GlobalVal.alllanguage);
             Assert.Equal("Roar/lion", GlobalVal.dicroar_path["lion"]);
             Assert.Equal(180f, GlobalVal.dicroation["eagle"]);
+            Assert.Equal(90.5f, GlobalVal.dicroation["owl"]);
             Assert.True(GlobalVal.CheckifTry("lion"));
             Assert.False(GlobalVal.CheckifTry("eagle"));
             Assert.Single(GlobalVal.tryanimal);

@@ -191,6 +191,7 @@ namespace ArCards.Tests
             Assert.Equal("", pm.GetPDF("other"));
             Assert.True(pm.TransitionsDict["a"]);
             Assert.Equal(1.0f, AdUtils.GetCurVersion(AdUtils.product_pzn));
+            InCulture("de-DE", () => Assert.Equal(1.0f, AdUtils.GetCurVersion(AdUtils.product_pzn)));
         }
     }
 }

@@ -46,6 +46,13 @@ namespace ArCards.Tests
             prompt.ReSet();
             Engine.Run(11);
             Assert.Equal("A XXX", text.text);
+
+            // Deactivated while a timed prompt waits: once active again, a timed prompt shows.
+            prompt.ShowAndClosePrompt("hold", 8);
+            prompt.gameObject.SetActive(false);
+            prompt.gameObject.SetActive(true);
+            prompt.ShowAndClosePrompt("other", 1);
+            Assert.Equal("Other", text.text);
         }
 
         // J33: each QuickShow adds two clones tinted with the next of five colours and stops them after 0.5 s.

@@ -372,6 +372,13 @@ namespace ArCards.Tests
             Assert.True(Array.TrueForAll(tools, t => Get(t).transform.localPosition.y == -300 && Get(t).transform.localScale.x == 0));
             Assert.Equal("tool_off", Get("BtnTool").GetComponent<Image>().sprite.name);
             Assert.Equal("box_normal", Get("BtnBox").GetComponent<Image>().sprite.name);
+
+            // Disabled and enabled again, one click on the tool button still opens its buttons.
+            GameObject video = Get("VideoControll");
+            video.SetActive(false);
+            video.SetActive(true);
+            Run("click BtnTool", "wait 0.5");
+            Assert.Equal("tool_on", Get("BtnTool").GetComponent<Image>().sprite.name);
         }
 
         // J28: back loads Homepage.
