@@ -37,7 +37,7 @@ namespace ArCards.Tests
             Engine.Run(0.5f);
         }
 
-        // J14: a card in a locked world opens the dialog in the current language; OK goes to the scan page.
+        // A card in a locked world opens the dialog in the current language; OK goes to the scan page.
         [Fact]
         public void LockedWorldCardOpensDialogAndOkGoesToQrScan()
         {
@@ -57,7 +57,7 @@ namespace ArCards.Tests
             Assert.Equal("CheckQRCode", SceneManager.GetActiveScene().name);
         }
 
-        // J14: while the dialog is open no second one comes; Cancel closes it and a later card opens it again.
+        // While the dialog is open no second one comes; Cancel closes it and a later card opens it again.
         [Fact]
         public void DialogShownOnceUntilClosed()
         {
@@ -76,7 +76,7 @@ namespace ArCards.Tests
             Assert.Equal(1, Dialogs);
         }
 
-        // J15: a key is checked with the virtual device id and refused, the world stays locked,
+        // A key is checked with the virtual device id and refused, the world stays locked,
         // scanning goes on; back stops the camera and loads Homepage.
         [Fact]
         public void ScannedKeyIsRefusedAndScanningGoesOn()
@@ -101,7 +101,7 @@ namespace ArCards.Tests
             Assert.Equal("Homepage", SceneManager.GetActiveScene().name);
         }
 
-        // J15: a code of another length shows the invalid-key message without a licence check; no code shows nothing.
+        // A code of another length shows the invalid-key message without a licence check; no code shows nothing.
         [Fact]
         public void ShortCodeIsInvalidKeyAndNoCodeShowsNothing()
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ArCards.Tests
 {
-    // J25 screenshot and J26 video, clicked in the activated land world with a model shown.
+    // The screenshot and the video, clicked in the activated land world with a model shown.
     public class CaptureTests : HostTest
     {
         const string Sd = "/mnt/sdcard";
@@ -114,7 +114,7 @@ namespace ArCards.Tests
             Assert.True(Usable("BtnRecord") && Usable("BtnScreenshot") && Usable("BtnBack"));
         }
 
-        // J26: leaving mid-recording, the rest of the program calls EndRecordOutSide: stopped, no save question.
+        // Leaving mid-recording, the rest of the program calls EndRecordOutSide: stopped, no save question.
         [Fact]
         public void LeavingMidRecordingStopsItWithoutSaveQuestion()
         {

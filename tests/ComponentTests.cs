@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ArCards.Tests
 {
-    // J36: the small components, each on the object tree it needs.
+    // The small components, each on the object tree it needs.
     public class ComponentTests : EngineTest
     {
         // A model as the effect scenes hold it: legacy takes, a renderer, the effect controller.

@@ -7,7 +7,7 @@ namespace ArCards.Tests
 {
     public class GlobalValTests : EngineTest
     {
-        // J34: the shipped ui.xml gives the languages and the texts the screens show.
+        // The shipped ui.xml gives the languages and the texts the screens show.
         [Fact]
         public void ReadXmlReadsShippedLanguagesAndTexts()
         {
@@ -25,7 +25,7 @@ namespace ArCards.Tests
             Assert.Contains("www.obnotra.com", GlobalVal.dicuitext["23"]["en"]);
         }
 
-        // J34: every section of a ui.xml is read once; CheckifTry answers from its try list.
+        // Every section of a ui.xml is read once; CheckifTry answers from its try list.
         [Fact]
         public void ReadXmlReadsEverySectionOnce()
         {
@@ -52,7 +52,7 @@ namespace ArCards.Tests
             GlobalVal.tryanimal.Clear();
         }
 
-        // J34: a language flag is kept under its name; clearing it by enum also forgets it as current.
+        // A language flag is kept under its name; clearing it by enum also forgets it as current.
         [Fact]
         public void LanguagePrefsKeepFlagsAndCurrentLanguage()
         {
@@ -85,7 +85,7 @@ namespace ArCards.Tests
             Assert.True(GlobalVal.GetLangDownloaded(Langue.ja));
         }
 
-        // J34: audio languages are one '+' joined preference: added once, every copy removed.
+        // Audio languages are one '+' joined preference: added once, every copy removed.
         [Fact]
         public void AudioLanguagesJoinWithPlus()
         {
@@ -107,7 +107,7 @@ namespace ArCards.Tests
             Assert.Equal("", PlayerPrefs.GetString("AudioLang"));
         }
 
-        // J34: EnumTool names and parses Langue and any enum; valid names are the 11 members.
+        // EnumTool names and parses Langue and any enum; valid names are the 11 members.
         [Fact]
         public void EnumToolConvertsAndChecksNames()
         {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ArCards.Tests
 {
-    // The home page (J5-J12) and the play-time lock (J32), played through the Homepage scene.
+    // The home page and the play-time lock, played through the Homepage scene.
     public class HomeTests : HostTest
     {
         public HomeTests()
@@ -46,7 +46,7 @@ namespace ArCards.Tests
             Run("press " + shape, "wait " + seconds, "release " + shape);
         }
 
-        // J5: a device language ui.xml lists becomes I2's language and CurLang.
+        // A device language ui.xml lists becomes I2's language and CurLang.
         [Fact]
         public void ListedDeviceLanguageBecomesCurrent()
         {
@@ -81,7 +81,7 @@ namespace ArCards.Tests
             Assert.Equal(expected, Homepage_UGUI.GetLocalLang());
         }
 
-        // J6: each loader goes through LoadAr to its scene; Main.sceneType follows the name.
+        // Each loader goes through LoadAr to its scene; Main.sceneType follows the name.
         [Fact]
         public void LoadersGoThroughLoadArToTheirScene()
         {
@@ -96,7 +96,7 @@ namespace ArCards.Tests
             }
         }
 
-        // J7: on mobile data the child lock opens; holding the named shape loads the voice scene.
+        // On mobile data the child lock opens; holding the named shape loads the voice scene.
         [Fact]
         public void CarrierOpensChildLockAndTheNamedShapeLoadsVoiceScene()
         {
@@ -140,7 +140,7 @@ namespace ArCards.Tests
             Assert.DoesNotContain("Loaded scene LoadAr", Log);
         }
 
-        // J8: dropping one start image on the other swaps the sprites and the two actions.
+        // Dropping one start image on the other swaps the sprites and the two actions.
         [Fact]
         public void DropSwapsSpritesAndButtonActions()
         {
@@ -162,7 +162,7 @@ namespace ArCards.Tests
             Assert.Equal("Homepage", Scene);
         }
 
-        // J9: the card sheet comes out of the app once and is handed to the share call.
+        // The card sheet comes out of the app once and is handed to the share call.
         [Fact]
         public void SheetIsCopiedOnceAndShared()
         {
@@ -177,7 +177,7 @@ namespace ArCards.Tests
             Assert.Equal("kept", File.ReadAllText(copy));
         }
 
-        // J10: the settings show the saved state, Save stores the switches, a world follows.
+        // The settings show the saved state, Save stores the switches, a world follows.
         [Fact]
         public void SettingsShowSavedStateSaveStoresAndWorldFollows()
         {
@@ -207,7 +207,7 @@ namespace ArCards.Tests
             Assert.True(GlobalVal.OpenAsdie);
         }
 
-        // J11: panels scale open and shut, links, film, sound, the iOS buttons, Browse, Shop and a wide screen.
+        // Panels scale open and shut, links, film, sound, the iOS buttons, Browse, Shop and a wide screen.
         [Fact]
         public void PanelsLinksFilmSoundAndIosButtons()
         {
@@ -234,7 +234,7 @@ namespace ArCards.Tests
             Assert.Equal(new Vector2(0, 10), Example.Host.Get("worlds").GetComponent<GridLayoutGroup>().spacing);
         }
 
-        // J12: Escape twice within 1.5 s on Homepage quits, once on CheckQRCode too.
+        // Escape twice within 1.5 s on Homepage quits, once on CheckQRCode too.
         [Fact]
         public void EscapeTwiceQuits()
         {
@@ -252,7 +252,7 @@ namespace ArCards.Tests
             Assert.True(host.Running);
         }
 
-        // J32: after 1200 s of use the lock shows a shape; holding it 1.5 s closes the lock.
+        // After 1200 s of use the lock shows a shape; holding it 1.5 s closes the lock.
         [Fact]
         public void LockShowsAfterUseAndTheNamedShapeClosesIt()
         {

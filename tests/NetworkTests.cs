@@ -51,7 +51,7 @@ namespace ArCards.Tests
         }
     }
 
-    // J35: the network and product helpers.
+    // The network and product helpers.
     public class NetworkTests : ServerTest
     {
         // Steps a coroutine one frame a yield, as a behaviour would run it.

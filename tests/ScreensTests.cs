@@ -38,7 +38,7 @@ namespace ArCards.Tests
             Load("Buy");
         }
 
-        // J29: buy a language, make it current, save the voices and the share setting on Close.
+        // Buy a language, make it current, save the voices and the share setting on Close.
         [Fact]
         public void BuyScreenBuysSelectsAndSaves()
         {
@@ -102,7 +102,7 @@ namespace ArCards.Tests
             Assert.True(Find<Toggle>("ShareZh").isOn);
         }
 
-        // J30: the list is sized from the store, the wait picture hides after 60 s, restore brings nothing.
+        // The list is sized from the store, the wait picture hides after 60 s, restore brings nothing.
         [Fact]
         public void ShopSizesListWaitsRestoresAndReturns()
         {
@@ -135,7 +135,7 @@ namespace ArCards.Tests
             Assert.Contains("Loaded scene Homepage", Log);
         }
 
-        // J31: opens on the first page, steps one page, back goes through LoadAr to Homepage.
+        // Opens on the first page, steps one page, back goes through LoadAr to Homepage.
         [Fact]
         public void HelpStepsAndGoesBack()
         {

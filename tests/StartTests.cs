@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ArCards.Tests
 {
-    // The start (J1-J4): splash, ad screen, ad update and recording blacklist, with the stand-in server.
+    // The start: splash, ad screen, ad update and recording blacklist, with the stand-in server.
     public class StartTests : ServerTest
     {
         public StartTests()

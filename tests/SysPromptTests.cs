@@ -7,7 +7,7 @@ namespace ArCards.Tests
 {
     public class SysPromptTests : EngineTest
     {
-        // J33: loop prompts rotate every 10 s unless a static prompt is held; one timed prompt at a time.
+        // Loop prompts rotate every 10 s unless a static prompt is held; one timed prompt at a time.
         [Fact]
         public void LoopPromptsRotateAroundOneTimedPrompt()
         {
@@ -55,7 +55,7 @@ namespace ArCards.Tests
             Assert.Equal("Other", text.text);
         }
 
-        // J33: each QuickShow adds two clones tinted with the next of five colours and stops them after 0.5 s.
+        // Each QuickShow adds two clones tinted with the next of five colours and stops them after 0.5 s.
         [Fact]
         public void QuickShowTintsParticlePairsInTurn()
         {

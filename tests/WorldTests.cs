@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ArCards.Tests
 {
-    // The worlds as the example builds them, driven by the player's commands (J13, J16-J24, J27, J28).
+    // The worlds as the example builds them, driven by the player's commands.
     public class WorldTests : HostTest
     {
         public WorldTests()
@@ -34,7 +34,7 @@ namespace ArCards.Tests
             return Get(model + "/model").GetComponent<Animator>().currentStateName;
         }
 
-        // J13: found cards reveal their models 2 s apart, at most 5, saying their name, with effect and buttons.
+        // Found cards reveal their models 2 s apart, at most 5, saying their name, with effect and buttons.
         [Fact]
         public void FoundCardsRevealModelsTwoSecondsApartAtMostFive()
         {
@@ -57,7 +57,7 @@ namespace ArCards.Tests
             Assert.Equal(new Color(0, 0.8f, 1, 0.6f), Get("SpawnBeam(Clone)").GetComponent<ParticleAnimator>().colorAnimation[0]);
         }
 
-        // J13: a lost card hides its models, the oldest left becomes current, with none the buttons go off.
+        // A lost card hides its models, the oldest left becomes current, with none the buttons go off.
         [Fact]
         public void LostCardHidesModelsAndOldestLeftBecomesCurrent()
         {
@@ -75,7 +75,7 @@ namespace ArCards.Tests
             Assert.False(Get("BtnAnimation").GetComponent<Button>().interactable);
         }
 
-        // J13: each world places and scales its models by name.
+        // Each world places and scales its models by name.
         [Theory]
         [InlineData(SceneType.land, "xiong", -0.06f, 0.11f, 270f, 0.3f)]
         [InlineData(SceneType.sky, "gezi", 0.08f, 0f, 300f, 0.5f)]
@@ -90,7 +90,7 @@ namespace ArCards.Tests
             Assert.Equal(scale, t.localScale.x, 4);
         }
 
-        // J13: a name outside the enum keeps its place (sky, vehicles) or throws (land).
+        // A name outside the enum keeps its place (sky, vehicles) or throws (land).
         [Fact]
         public void NameOutsideTheEnumKeepsPlaceOrThrowsOnLand()
         {
@@ -107,7 +107,7 @@ namespace ArCards.Tests
             Assert.Throws<ArgumentException>(() => animal.InitTransform(SceneType.land));
         }
 
-        // J16: a floor tap walks the current model there, idle on arrival, hit circle 1.5 s; no model, nothing.
+        // A floor tap walks the current model there, idle on arrival, hit circle 1.5 s; no model, nothing.
         [Fact]
         public void FloorTapWalksCurrentModelThere()
         {
@@ -125,7 +125,7 @@ namespace ArCards.Tests
             Assert.False(Get("HitCircle").activeSelf);
         }
 
-        // J16: the move clip is fly, swim, walk, then climb; with none the model stays.
+        // The move clip is fly, swim, walk, then climb; with none the model stays.
         [Fact]
         public void MoveClipPriorityAndNoMoveWithoutOne()
         {
@@ -149,7 +149,7 @@ namespace ArCards.Tests
             Assert.False(model.GetComponent<MoveCtlBase>().IsMoving);
         }
 
-        // J16: a vehicle drives a straight run-up to a point inside its turning circles, else turns on an arc.
+        // A vehicle drives a straight run-up to a point inside its turning circles, else turns on an arc.
         [Fact]
         public void VehicleInsideTurningCircleDrivesRunUpFirstElseTurnsOnArc()
         {
@@ -172,7 +172,7 @@ namespace ArCards.Tests
             Assert.InRange(model.localEulerAngles.y - yaw, 20, 21);
         }
 
-        // J17: a tapped model becomes current, the previous narration is dropped, and it roars.
+        // A tapped model becomes current, the previous narration is dropped, and it roars.
         [Fact]
         public void TappedModelBecomesCurrentAndRoars()
         {
@@ -187,7 +187,7 @@ namespace ArCards.Tests
             Assert.DoesNotContain("play laohu_jieshao_cn", Log);
         }
 
-        // J18: drag turns the model (not while moving), pinch scales it within 0.5..1.5 and its speed follows.
+        // Drag turns the model (not while moving), pinch scales it within 0.5..1.5 and its speed follows.
         [Fact]
         public void DragTurnsAndPinchScalesCurrentModel()
         {
@@ -211,7 +211,7 @@ namespace ArCards.Tests
             Assert.Equal(yaw, model.localEulerAngles.y, 1);
         }
 
-        // J19: the animation button steps through the triggers past triggerstand; triggerroar sounds.
+        // The animation button steps through the triggers past triggerstand; triggerroar sounds.
         [Fact]
         public void AnimationButtonStepsTriggersSkippingStand()
         {
@@ -226,7 +226,7 @@ namespace ArCards.Tests
             Assert.Contains("play xiong_roar", Log);
         }
 
-        // J20: off-card mode shows only the first found model before its camera; pressing again restores.
+        // Off-card mode shows only the first found model before its camera; pressing again restores.
         [Fact]
         public void OffcardShowsOnlyFirstFoundModelBeforeItsCamera()
         {
@@ -250,7 +250,7 @@ namespace ArCards.Tests
             Assert.False(laoying.gameObject.activeSelf);
         }
 
-        // J21: reset restarts tracking and forgets the models, an off-card one goes back; switch camera forgets.
+        // Reset restarts tracking and forgets the models, an off-card one goes back; switch camera forgets.
         [Fact]
         public void ResetRestartsTrackingAndForgetsModels()
         {
@@ -272,7 +272,7 @@ namespace ArCards.Tests
             Assert.Equal("card_xiong", Get("xiong").transform.parent.name);
         }
 
-        // J22: the voice panel slides 585 and back, a language replays the name, a scene tap closes it.
+        // The voice panel slides 585 and back, a language replays the name, a scene tap closes it.
         [Fact]
         public void VoicePanelSlidesAndChoosesLanguage()
         {
@@ -289,7 +289,7 @@ namespace ArCards.Tests
             Assert.Equal("xiong_jieshao_ja", Get("Main").GetComponent<AudioSource>().clip.name);
         }
 
-        // J22: vehicles fall back to en from other languages and slide their panel 330.
+        // Vehicles fall back to en from other languages and slide their panel 330.
         [Fact]
         public void VehiclesVoiceFallsBackToEnglish()
         {
@@ -303,7 +303,7 @@ namespace ArCards.Tests
             Assert.Equal(VoiceLanguage.es, VoicePanel.Instance.CurrentVoiceLanguage);
         }
 
-        // J23: narration plays 5 s after a model becomes current; none when off, none in vehicles.
+        // Narration plays 5 s after a model becomes current; none when off, none in vehicles.
         [Fact]
         public void NarrationPlaysFiveSecondsAfterModelBecomesCurrent()
         {
@@ -325,7 +325,7 @@ namespace ArCards.Tests
             Assert.False(Get("Main").GetComponent<AudioSource>().isPlaying);
         }
 
-        // J24: the engine loop follows the current vehicle and off-card; "start" plays the start voice.
+        // The engine loop follows the current vehicle and off-card; "start" plays the start voice.
         [Fact]
         public void VehicleEngineLoopFollowsCurrentVehicleAndStartVoicePlays()
         {
@@ -347,7 +347,7 @@ namespace ArCards.Tests
             Assert.False(sea.IsPlaying());
         }
 
-        // J27: the side panel slides 100 left and back; the tool boxes stack and fold their buttons; the box's screenshot shows the confirm panel.
+        // The side panel slides 100 left and back; the tool boxes stack and fold their buttons; the box's screenshot shows the confirm panel.
         [Fact]
         public void SidePanelSlidesAndToolBoxesStackTheirButtons()
         {
@@ -381,7 +381,7 @@ namespace ArCards.Tests
             Assert.Equal("tool_on", Get("BtnTool").GetComponent<Image>().sprite.name);
         }
 
-        // J28: back loads Homepage.
+        // Back loads Homepage.
         [Fact]
         public void BackLoadsHomepage()
         {
