@@ -36,15 +36,15 @@ public class AdLoader : MonoBehaviour
     
         string lang = AdUtils.GetLanguage_ByLic();
         button_text.text = AdUtils.GetAdText(lang);
-        string ad_path = AdUtils.GetLocalPath("ad",lang);
-        string ver_path = AdUtils.GetLocalPath("version",lang);
+        string ad_path = AdUtils.GetLocalPath(AdUtils.ad_name,lang);
+        string ver_path = AdUtils.GetLocalPath(AdUtils.version_name,lang);
         
         if(string.IsNullOrEmpty(ver_path)||string.IsNullOrEmpty(ad_path)){
             yield break;
         }
 
         text.text = lang;
-        int latest = PlayerPrefs.GetInt("PocketZoo_Latest",0);
+        int latest = PlayerPrefs.GetInt(AdUtils.key_latest,AdUtils.default_version);
         using(WWW www = WWW.LoadFromCacheOrDownload(ver_path,latest)) {
 
             yield return www;
@@ -54,11 +54,11 @@ public class AdLoader : MonoBehaviour
                 text.text+=www.error;
             } else {
                 TextAsset ta = www.assetBundle.mainAsset as TextAsset;
-                string[] arr = ta.text.Trim().Split('\t');
+                string[] arr = ta.text.Trim().Split(AdUtils.tab);
     
                 url = arr[1];
                 if(arr.Length>5){
-                    float ver_now = Convert.ToSingle("2.1", CultureInfo.InvariantCulture);
+                    float ver_now = Convert.ToSingle(AdUtils.current_version, CultureInfo.InvariantCulture);
                     float ver_latest = Convert.ToSingle(arr[3], CultureInfo.InvariantCulture);
                     if(ver_now < ver_latest){
                         url = arr[1];
@@ -75,7 +75,7 @@ public class AdLoader : MonoBehaviour
             }
         }
 
-        int version = PlayerPrefs.GetInt("PocketZoo_Version",0);
+        int version = PlayerPrefs.GetInt(AdUtils.key_version,AdUtils.default_version);
         using(WWW www = WWW.LoadFromCacheOrDownload(ad_path,version)) {
 
             yield return www;
@@ -89,9 +89,9 @@ public class AdLoader : MonoBehaviour
                 foreach(UnityEngine.Object obj in objs) {
                     if(obj is Sprite) {
                         Sprite sp = obj as Sprite;
-                        if(obj.name.StartsWith("button".ToLower())){
+                        if(obj.name.StartsWith(AdUtils.button_name.ToLower())){
                             button_image.sprite = sp;
-                        }else if(obj.name.StartsWith("ad".ToLower())){
+                        }else if(obj.name.StartsWith(AdUtils.ad_name.ToLower())){
                             image.sprite = sp;
                         }
                     }
@@ -102,13 +102,13 @@ public class AdLoader : MonoBehaviour
             button.gameObject.SetActive(true);
         }
 
-        yield return new WaitForSeconds(3);
+        yield return new WaitForSeconds(AdUtils.default_wait);
     }
 
     void Check(){
-        if(PlayerPrefs.GetInt("PocketZoo_Latest")>int.MaxValue){
+        if(PlayerPrefs.GetInt(AdUtils.key_latest)>AdUtils.max_latest){
             Caching.CleanCache();
-            PlayerPrefs.SetInt("PocketZoo_Latest",0);
+            PlayerPrefs.SetInt(AdUtils.key_latest,0);
             PlayerPrefs.Save();
         }
     }

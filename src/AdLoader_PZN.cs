@@ -82,7 +82,7 @@ public class AdLoader_PZN : MonoBehaviour
 
         text.text = lang;
 
-        int latest = PlayerPrefs.GetInt(AdUtils.key_latest_pzn, 0);
+        int latest = PlayerPrefs.GetInt(AdUtils.key_latest_pzn, AdUtils.default_version);
         text.text += "latest = " + latest + " ver_path = " + ver_path;
         using (WWW www = WWW.LoadFromCacheOrDownload(ver_path, latest))
         {
@@ -121,7 +121,7 @@ public class AdLoader_PZN : MonoBehaviour
         }
 
 
-        int version = PlayerPrefs.GetInt(AdUtils.key_version_pzn, 0);
+        int version = PlayerPrefs.GetInt(AdUtils.key_version_pzn, AdUtils.default_version);
         text.text += "version = " + version + "ad_path = " + ad_path + " url = " + url;
         using (WWW www = WWW.LoadFromCacheOrDownload(ad_path, version))
         {
@@ -156,11 +156,11 @@ public class AdLoader_PZN : MonoBehaviour
             }
             this.button.gameObject.SetActive(true);
         }
-        yield return new WaitForSeconds(3.0f);
+        yield return new WaitForSeconds(AdUtils.default_wait);
     }
     private void Check()
     {
-        if (PlayerPrefs.GetInt(AdUtils.key_latest_pzn) > int.MaxValue)
+        if (PlayerPrefs.GetInt(AdUtils.key_latest_pzn) > AdUtils.max_latest)
         {
             Caching.CleanCache();
             PlayerPrefs.SetInt(AdUtils.key_latest_pzn, 0);
