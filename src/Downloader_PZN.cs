@@ -26,15 +26,15 @@ public class Downloader_PZN : MonoBehaviour {
 		PgSingleton<AdDebugManager>.Instance.Debug = false;
 		text.gameObject.SetActive(PgSingleton<AdDebugManager>.Instance.Debug);
 
-		version = PlayerPrefs.GetInt("PocketZoo3_Version", 0);
-		latest = PlayerPrefs.GetInt("PocketZoo3_Latest", 0);
+		version = PlayerPrefs.GetInt(AdUtils.key_version_pzn, AdUtils.default_version);
+		latest = PlayerPrefs.GetInt(AdUtils.key_latest_pzn, AdUtils.default_version);
 
 		text.text = string.Empty;
 		lang = AdUtils.GetLanguage();
 		text.text += string.Format("Nation = {0}", lang);
 
-		ver_path = AdUtils.GetOnlinePath_OLD("version", lang, "pzn");
-		ad_path = AdUtils.GetOnlinePath_OLD("ad", lang, "pzn");
+		ver_path = AdUtils.GetOnlinePath_OLD(AdUtils.version_name, lang, AdUtils.product_pzn);
+		ad_path = AdUtils.GetOnlinePath_OLD(AdUtils.ad_name, lang, AdUtils.product_pzn);
 
 		DontDestroyOnLoad(gameObject);
 
@@ -46,7 +46,7 @@ public class Downloader_PZN : MonoBehaviour {
 
 	IEnumerator Start()
 	{
-		yield return new WaitForSeconds( 3.5f );
+		yield return new WaitForSeconds( AdUtils.default_wait + 0.5f );
 
 		yield return StartCoroutine(Download());
 	}
@@ -84,22 +84,22 @@ public class Downloader_PZN : MonoBehaviour {
 			TextAsset ta = bundle1.mainAsset as TextAsset;
 			// The file is tab-separated. Field 0 is the server ad version. Field 3, if present,
 			// switches to the new ad path when the app version is at least that value.
-			string[] arr = ta.text.Trim().Split('\t');
+			string[] arr = ta.text.Trim().Split(AdUtils.tab);
 			ver_infile = Convert.ToInt32(arr[0]);
 
 			if (arr.Length > 3)
 			{
 				float latest_ver = Convert.ToSingle(arr[3], CultureInfo.InvariantCulture);
-				float cur_ver = AdUtils.GetCurVersion("pzn");
+				float cur_ver = AdUtils.GetCurVersion(AdUtils.product_pzn);
 				if (cur_ver >= latest_ver)
 				{
-					ad_path = AdUtils.GetOnlinePath_NEW("ad", lang, "pzn");
+					ad_path = AdUtils.GetOnlinePath_NEW(AdUtils.ad_name, lang, AdUtils.product_pzn);
 				}
 			}
 			
 			// Unload(false) frees the bundle but keeps assets already loaded from it.
 			www.assetBundle.Unload(false);
-			PlayerPrefs.SetInt("PocketZoo3_Latest", latest+1);
+			PlayerPrefs.SetInt(AdUtils.key_latest_pzn, latest+1);
 			PlayerPrefs.Save();
 			text.text += " Downloaded version.unity3d";
 		}
@@ -130,7 +130,7 @@ public class Downloader_PZN : MonoBehaviour {
 			{
 				// The stored version advances only when a bundle was obtained, so a failed fetch
 				// is retried next launch.
-				PlayerPrefs.SetInt("PocketZoo3_Version", version);
+				PlayerPrefs.SetInt(AdUtils.key_version_pzn, version);
 				PlayerPrefs.Save();
 				
 				Debug.Log(string.Format("Downloaded completed. version = {0} @ path = {1}", version, ad_path));
