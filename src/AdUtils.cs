@@ -49,9 +49,9 @@ public static class AdUtils
     private static Dictionary<string, string> urls = new Dictionary<string, string> ()
     {
         {language_zh, zh_url},
-        {language_en, "updatecloudfront.adhost.example"},
-        {language_es, "updatecloudfront.adhost.example"},
-        {language_ko, "updatecloudfront.adhost.example"},
+        {language_en, en_url},
+        {language_es, es_url},
+        {language_ko, ko_url},
         {"ja", "updatecloudfront.adhost.example"},
         {"de", "updatecloudfront.adhost.example"},
         {"fr", "updatecloudfront.adhost.example"},
