@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class Downloader : MonoBehaviour
 {
-    AssetBundle bundle1, bundle2;
+    AssetBundle versionBundle, adBundle;
     [SerializeField]
     private int version;
     [SerializeField]
@@ -64,8 +64,8 @@ public class Downloader : MonoBehaviour
                 text.text += string.Format(" Download version.unity3d due to {0}", www.error);
                 yield break;
             }
-            this.bundle1 = www.assetBundle;
-            TextAsset ta = this.bundle1.mainAsset as TextAsset;
+            this.versionBundle = www.assetBundle;
+            TextAsset ta = this.versionBundle.mainAsset as TextAsset;
             string[] arr = ta.text.Trim().Split(AdUtils.tab);
             this.ver_infile = Convert.ToInt32(arr[0]);
             if (arr.Length > 3)
@@ -99,8 +99,8 @@ public class Downloader : MonoBehaviour
                 Debug.Log(www.error);
                 yield break;
             }
-            this.bundle2 = www.assetBundle;
-            if (this.bundle2 != null)
+            this.adBundle = www.assetBundle;
+            if (this.adBundle != null)
             {
                 PlayerPrefs.SetInt(AdUtils.key_version, version);
                 PlayerPrefs.Save();

@@ -10,8 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public class Downloader_PZN : MonoBehaviour {
 
-	AssetBundle bundle1;
-	AssetBundle bundle2;
+	AssetBundle versionBundle;
+	AssetBundle adBundle;
 	int version;
 	int latest;
 	int ver_infile;
@@ -80,8 +80,8 @@ public class Downloader_PZN : MonoBehaviour {
 				yield break;
 			}
 			
-			bundle1 = www.assetBundle; 
-			TextAsset ta = bundle1.mainAsset as TextAsset;
+			versionBundle = www.assetBundle; 
+			TextAsset ta = versionBundle.mainAsset as TextAsset;
 			// The file is tab-separated. Field 0 is the server ad version. Field 3, if present,
 			// switches to the new ad path when the app version is at least that value.
 			string[] arr = ta.text.Trim().Split(AdUtils.tab);
@@ -125,8 +125,8 @@ public class Downloader_PZN : MonoBehaviour {
 				yield break ;
 			}
 			
-			bundle2 = www.assetBundle;
-			if( bundle2 != null )
+			adBundle = www.assetBundle;
+			if( adBundle != null )
 			{
 				// The stored version advances only when a bundle was obtained, so a failed fetch
 				// is retried next launch.
