@@ -25,8 +25,8 @@ public class EveryPlayBlackListManager : MonoBehaviour
                 var go = GameObject.Find("EveryPlayBlackListManager");
                 if (go == null)
                 {
-                    var login = new GameObject("EveryPlayBlackListManager");
-                    instance = login.AddComponent<EveryPlayBlackListManager>();
+                    var created = new GameObject("EveryPlayBlackListManager");
+                    instance = created.AddComponent<EveryPlayBlackListManager>();
                 }
                 else
                 {
@@ -161,8 +161,7 @@ public class EveryPlayBlackListManager : MonoBehaviour
     {
         // The saved name always ends in ".txt", whatever extension the name had.
         string savePath = Path.ChangeExtension(url, ".txt");
-        string lastString = Application.persistentDataPath +"/EveryConfig/" + savePath;
-        return lastString;
+        return Application.persistentDataPath +"/EveryConfig/" + savePath;
     }
     public string GetFile(string cardname)
     {
