@@ -26,7 +26,7 @@ public class ShopManagers : MonoBehaviour {
     public void Start_Buy()
     {
         // A Timers component must be on this object, and after 60 s it calls Wait_buyResult.
-        this.GetComponent<Timers>().Start_Timer(60.0f, true, new System.Action(this.Wait_buyResult));
+        this.GetComponent<Timers>().Start_Timer(60.0f, true, this.Wait_buyResult);
         waitPhoto.rectTransform.DOScale(new Vector2(1.0f, 1.0f), wait_Time);
     }
 
