@@ -36,7 +36,7 @@ public class UIPanelStretch : MonoBehaviour {
 			int count = SIS.IAPManager.GetIAPs()[0].items.Count;
 			// Each row's share of the strip minus the 20 margin, e.g. 400 strip height over 4
 			// items gives 400/4 - 20 = 80.
-			float iconHeight = buyStrip_height / (float)count - busStrip_duoyu;
+			float iconHeight = buyStrip_height / count - busStrip_duoyu;
 			child.sizeDelta = new Vector2( iconWidth ,iconHeight);
 			Debug.Log("iconHeight:" + iconHeight + "Count:" + count);
 
