@@ -14,25 +14,21 @@ public class TimeTools{
 	/// <param name="tarTime">目标时间</param>
 	/// <returns></returns>
 	public static double GetDays(DateTime resTime, DateTime tarTime){
-		DateTime tarbasedate = tarTime;
 		// Result is tarTime minus resTime, so it is negative when the target is earlier. For
 		// example, 10:00 to 11:30 gives 1.5 from GetHours and 90 from GetMinutes.
-		TimeSpan ts = tarbasedate.Subtract(resTime);
+		TimeSpan ts = tarTime.Subtract(resTime);
 		return ts.TotalDays;
 	}
 	public static double GetHours(DateTime resTime, DateTime tarTime){
-		DateTime tarbasedate = tarTime;
-		TimeSpan ts = tarbasedate.Subtract(resTime);
+		TimeSpan ts = tarTime.Subtract(resTime);
 		return ts.TotalHours;
 	}
 	public static double GetMinutes(DateTime resTime, DateTime tarTime){
-		DateTime tarbasedate = tarTime;
-		TimeSpan ts = tarbasedate.Subtract(resTime);
+		TimeSpan ts = tarTime.Subtract(resTime);
 		return ts.TotalMinutes;
 	}
 	public static double GetSeconds(DateTime resTime, DateTime tarTime){
-		DateTime tarbasedate = tarTime;
-		TimeSpan ts = tarbasedate.Subtract(resTime);
+		TimeSpan ts = tarTime.Subtract(resTime);
 		return ts.TotalSeconds;
 	}
 	#endregion
@@ -55,8 +51,7 @@ public class TimeTools{
 	public static DateTime TimeCover(string strtime) {
         // The format must match CoverTime exactly, or ParseExact throws FormatException. "H" has
         // no leading zero, so nine o'clock is written as "9".
-        DateTime dt = DateTime.ParseExact(strtime, "yyyy-MM-dd_H:mm:ss", CultureInfo.CurrentCulture);
-        return dt;
+        return DateTime.ParseExact(strtime, "yyyy-MM-dd_H:mm:ss", CultureInfo.CurrentCulture);
     }
 
     public static string CoverTime(DateTime systime) {
