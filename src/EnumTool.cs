@@ -8,14 +8,12 @@ public static class EnumTool
 {
 	public static string EnumtoString(Langue _lang)
 	{
-		string lname = Enum.GetName (typeof(Langue), _lang);
-		return lname;
+		return Enum.GetName (typeof(Langue), _lang);
 	}
 
 	public static string EnumtoString<T>(T _t)
 	{
-		string lname = Enum.GetName (typeof(T), _t);
-		return lname;
+		return Enum.GetName (typeof(T), _t);
 	}
 
 
@@ -23,16 +21,13 @@ public static class EnumTool
 	{
 		// Case-sensitive. An unknown name throws ArgumentException and null throws
 		// ArgumentNullException.
-		Langue _Lang =  (Langue)Enum.Parse (typeof(Langue), _name);
-
-		return _Lang;
+		return (Langue)Enum.Parse (typeof(Langue), _name);
 		
 	}
 
 	public static T StringtoEnum<T>(string _name)
 	{
-		T _temp  = (T)Enum.Parse (typeof(T), _name);		
-		return _temp;
+		return (T)Enum.Parse (typeof(T), _name);
 		
 	}
 
@@ -42,8 +37,7 @@ public static class EnumTool
 		// Requires Langue to define every value from 0 to 10, since GetName returns null for an
 		// undefined value.
 		for (int i=0; i<11; i++) {
-			string name ;
-			name = EnumtoString((Langue)i);
+			string name = EnumtoString((Langue)i);
 			if (name.Equals(_name))
 			{ return true; }
 		}

@@ -18,11 +18,9 @@ public static class LangUtil
         Debug.Log("langname: " + langname);
         langname = langname.Substring(0, 2);
 
-        bool ret = EnumTool.CheckLangnameValid(langname);
-        if (ret)
+        if (EnumTool.CheckLangnameValid(langname))
         {
-            Langue lang = EnumTool.StringtoEnum(langname);
-            return lang;
+            return EnumTool.StringtoEnum(langname);
         }
         else
             return Langue.en;
