@@ -54,8 +54,7 @@ public class GlobalVal
 			// The UTF-8 round trip returns the same text, except that unpaired surrogates become
 			// replacement characters.
 			byte[] bytes = Encoding.UTF8.GetBytes(sText);
-			var sss = Encoding.UTF8.GetString(bytes,0,bytes.Length);
-			sText = sss;
+			sText = Encoding.UTF8.GetString(bytes,0,bytes.Length);
 			Debug.Log("ccc");
 			Debug.Log(sText);
 			_sp.LoadXml(sText);
@@ -183,10 +182,10 @@ public class GlobalVal
 		{
 			string _name = _child.Attribute ("name");
 			
-			string _dic = _child.Attribute("roar_path");
+			string _path = _child.Attribute("roar_path");
 
 			
-			dicroar_path.Add (_name, _dic);
+			dicroar_path.Add (_name, _path);
 		}
 
 	}
@@ -342,9 +341,7 @@ public class GlobalVal
 		
 		string ename = PlayerPrefs.GetString ("CurLang");
 
-		Langue _langue = EnumTool.StringtoEnum (ename);
-
-		return _langue;
+		return EnumTool.StringtoEnum (ename);
 	}
 
 	public static string GetCurLangName()
@@ -352,8 +349,7 @@ public class GlobalVal
 		if (!PlayerPrefs.HasKey ("CurLang")) {
 			return string.Empty;
 		}
-		string name = PlayerPrefs.GetString ("CurLang");
-		return name;
+		return PlayerPrefs.GetString ("CurLang");
 	}
 
 
@@ -393,8 +389,7 @@ public class GlobalVal
 			return null;
 		}
 		string sLang = PlayerPrefs.GetString("AudioLang");
-		string[] slist = sLang.Split(new Char[]{'+'});
-		return slist;
+		return sLang.Split(new Char[]{'+'});
 		
 	}
 
@@ -447,9 +442,9 @@ public class GlobalVal
 			newlist.Add(str);
 		}
 
-		string[] sss = new string[newlist.Count];
-		newlist.CopyTo(sss);
-		SetAudioLang(sss);
+		string[] remaining = new string[newlist.Count];
+		newlist.CopyTo(remaining);
+		SetAudioLang(remaining);
 		
 
 	}
