@@ -165,13 +165,11 @@ public class SysPrompt : MonoBehaviour
 	/// shrank.
 	/// </summary>
 	int GetPromptListId(){
-		int Index = 0;
 		if (PromptListIndex + 1 >= LoopPrompt.Count || LoopPrompt.Count == 1) {
 			PromptListIndex = 0;
 		} else {
 			PromptListIndex = PromptListIndex + 1;
 		}
-		Index = PromptListIndex;
-		return Index;
+		return PromptListIndex;
 	}
 }
