@@ -67,7 +67,7 @@ public class Dialog : MonoBehaviour {
         }
         gameObject.SetActive(false);
         Destroy(gameObject);
-        if ((int)mode == (int)Mode.fromhome)
+        if (mode == Mode.fromhome)
         {
             home.DoCollider(false);
         }
@@ -85,7 +85,7 @@ public class Dialog : MonoBehaviour {
 
         SetUI();
 
-        if ((int)mode == (int)Mode.fromhome)
+        if (mode == Mode.fromhome)
         {
             home = GameObject.FindGameObjectWithTag("homepageobj").GetComponent<Homepage_UGUI>();
             home.DoCollider(true);
