@@ -31,12 +31,9 @@ public class OFFManager : MonoBehaviour {
     void Initialize()
     {
 
-        RectTransform rtf1 = runTime_btn.GetComponent<RectTransform>();
-        RectTransform rtf2 = card_btn.GetComponent<RectTransform>();
-        
-        runTime_moveDistance = runTime_btn.GetComponent<Image>().rectTransform.anchoredPosition.x;
-        card_moveDistance = card_btn.GetComponent<Image>().rectTransform.anchoredPosition.x;
-        asdie_moveDistance = asdie_btn.GetComponent<Image>().rectTransform.anchoredPosition.x;
+        runTime_moveDistance = runTime_btn.rectTransform.anchoredPosition.x;
+        card_moveDistance = card_btn.rectTransform.anchoredPosition.x;
+        asdie_moveDistance = asdie_btn.rectTransform.anchoredPosition.x;
         if (setting_isExtendedTracking)
         {
             RunMove();
@@ -53,8 +50,7 @@ public class OFFManager : MonoBehaviour {
 
     public void RunMove()
     {
-        Image Btn = runTime_btn;
-        Btn.rectTransform.DOLocalMoveX(-runTime_moveDistance, moveTime);
+        runTime_btn.rectTransform.DOLocalMoveX(-runTime_moveDistance, moveTime);
         if (find_on)
         {
             runTime_ba.sprite = ceng_off;
@@ -69,8 +65,7 @@ public class OFFManager : MonoBehaviour {
 
     public void CardMove()
     {
-        Image Btn = card_btn.GetComponent<Image>();
-        Btn.rectTransform.DOLocalMoveX(-card_moveDistance, moveTime);
+        card_btn.rectTransform.DOLocalMoveX(-card_moveDistance, moveTime);
         if (yinying_on)
         {
             card_ba.sprite = ceng_off;
@@ -85,8 +80,7 @@ public class OFFManager : MonoBehaviour {
 
     public void AsdieMove()
     {
-        Image Btn = asdie_btn.GetComponent<Image>();
-        Btn.rectTransform.DOLocalMoveX(-asdie_moveDistance, moveTime);
+        asdie_btn.rectTransform.DOLocalMoveX(-asdie_moveDistance, moveTime);
         if (asdie_on)
         {
             asdie_ba.sprite = ceng_off;
