@@ -15,7 +15,7 @@ public class HelpScene : MonoBehaviour
 		//创建需要的变量
 		int index;
 		int count;
-		float a;
+		float stripWidth;
 
 	public Image crile;
 		public Button left;
@@ -67,8 +67,7 @@ public class HelpScene : MonoBehaviour
 				right.interactable = true;
 				count = crile.transform.childCount; //求出有多少张图片
 
-				// a is the total strip width.
-				a = crile.GetComponent<GridLayoutGroup>().cellSize.x * count;
+				stripWidth = crile.GetComponent<GridLayoutGroup>().cellSize.x * count;
 
 				//求出需要移动的最长距离
 
@@ -76,10 +75,10 @@ public class HelpScene : MonoBehaviour
 				if (count % 2 == 1) {
 						// Both branches equal cell width × (count−1)/2. With 1280-wide cells, 3
 						// pages give 1280 and 4 pages give 1920.
-						crile.rectTransform.localPosition = new Vector2 (a / count * (count / 2), 0);
+						crile.rectTransform.localPosition = new Vector2 (stripWidth / count * (count / 2), 0);
 
 				} else {
-					crile.rectTransform.localPosition = new Vector2 (a / 2 - a/count / 2, 0);
+					crile.rectTransform.localPosition = new Vector2 (stripWidth / 2 - stripWidth/count / 2, 0);
 				}
 
 		}
