@@ -18,14 +18,14 @@ public enum Graph
 public class Childsuo : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
   public  static Graph gra;
     public static WhichScence whichScence;
-    private bool timer = false;
+    private bool holding = false;
     private float time = 0f; 
 
 	// Update is called once per frame
 	void Update () {
         // Only the object named after gra (e.g. "tu") responds, and only after a 1.5 s
         // press-and-hold.
-        if (timer && this.gameObject.name == gra.ToString())
+        if (holding && this.gameObject.name == gra.ToString())
         {
             if (time > 1.5f)
             {
@@ -40,7 +40,7 @@ public class Childsuo : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
                         break;
                 }
                 // Fires once per press; a new hold needs release and press again.
-                timer = false;
+                holding = false;
             }
             else{
                time += Time.deltaTime;
@@ -50,12 +50,12 @@ public class Childsuo : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        timer = true;
+        holding = true;
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        timer = false;
+        holding = false;
          // Releasing before 1.5 s cancels and restarts the count.
          time = 0f;
     }
