@@ -33,9 +33,9 @@ public class WindowsController : MonoBehaviour
     }
 
     public void ShowChiren(){
-        // Integer Range excludes the max, so temp is 0, 1 or 2 and every case sets Childsuo.gra.
-        int temp = Random.Range(0, 3);
-        switch (temp)
+        // Integer Range excludes the max, so shape is 0, 1 or 2 and every case sets Childsuo.gra.
+        int shape = Random.Range(0, 3);
+        switch (shape)
         {
             case 1:
                 lockTs.GetComponent<Localize>().SetTerm("ertongsuo_tishi3");
