@@ -54,13 +54,13 @@ public class DropMe : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPointe
 		{
 			return;
 		}
-		Change_X(data);
-		// Flipped after Change_X, which therefore reads the state before the drop and wires the
+		SwapButtons(data);
+		// Flipped after SwapButtons, which therefore reads the state before the drop and wires the
 		// buttons for the state after it.
 		dragFlag = !dragFlag;
 	}
 
-	private void Change_X(PointerEventData data)
+	private void SwapButtons(PointerEventData data)
 	{
 		// Listeners are cleared first so the rewiring below replaces the old handlers instead of
 		// adding to them.
