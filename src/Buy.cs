@@ -197,8 +197,7 @@ public class Buy : MonoBehaviour {
         _desarr = new GameObject[_rootobj.transform.childCount];
         for (int i = 0; i < _rootobj.transform.childCount; i++)
         {
-            GameObject actemp = _rootobj.transform.GetChild(i).gameObject;
-            _desarr[i] = actemp;
+            _desarr[i] = _rootobj.transform.GetChild(i).gameObject;
         }
     }
 
@@ -208,8 +207,7 @@ public class Buy : MonoBehaviour {
         //扫盲
         for (int i = 0; i < buyed_lang.Length; i++)
         {
-            GameObject actemp = buyed_lang[i];
-            Button btn = actemp.GetComponent<Button>();
+            Button btn = buyed_lang[i].GetComponent<Button>();
             btn.onClick.AddListener(() =>
             {
                 OnSelBuyedLang(btn);
@@ -219,8 +217,7 @@ public class Buy : MonoBehaviour {
         //所有的语言
         for (int i = 0; i < all_lang.Length; i++)
         {
-            GameObject actemp = all_lang[i];
-            Button btn = actemp.GetComponent<Button>();
+            Button btn = all_lang[i].GetComponent<Button>();
             btn.onClick.AddListener(()=>
             {
                 OnSelNotBuyedLang(btn);
