@@ -40,9 +40,9 @@ public class Homepage_UGUI : MonoBehaviour {
 	
 	public Image lauguageWindow;
 
-	private Vector3 langScalea = new Vector3(1, 1, 1);
-	private Vector3 langScaleb = new Vector3(0, 0, 0);
-	private float aniamtionTime = 0.3f;
+	private Vector3 shownScale = new Vector3(1, 1, 1);
+	private Vector3 hiddenScale = new Vector3(0, 0, 0);
+	private float animationTime = 0.3f;
 
 	private LoadArs loadar = LoadArs.CardAr_land;
 	private SceneType sceneType = SceneType.land;
@@ -69,12 +69,12 @@ public class Homepage_UGUI : MonoBehaviour {
 	private int exitNum = 0;
 	public void ShowDayinye()
 	{
-		dayinye.rectTransform.DOScale(langScalea, aniamtionTime);
+		dayinye.rectTransform.DOScale(shownScale, animationTime);
 	}
 
 	public void CloseDayinye()
 	{
-		dayinye.rectTransform.DOScale(langScaleb, aniamtionTime);
+		dayinye.rectTransform.DOScale(hiddenScale, animationTime);
 	}
 
 	public void ChangetoShop()
@@ -231,7 +231,7 @@ public class Homepage_UGUI : MonoBehaviour {
 	void OpenChiren(string information)
 	{
 		iswifi.GetComponent<Localize> ().SetTerm (information);
-		wifi.rectTransform.DOScale(langScalea, aniamtionTime);
+		wifi.rectTransform.DOScale(shownScale, animationTime);
 		// Random.Range with ints excludes the maximum, so ts is 0, 1 or 2, one per lock shape.
 		int ts = UnityEngine.Random.Range (0, 3);
 		switch (ts) 
@@ -256,7 +256,7 @@ public class Homepage_UGUI : MonoBehaviour {
 
 	public void CloseWifi()
 	{
-		wifi.rectTransform.DOScale(langScaleb, aniamtionTime);
+		wifi.rectTransform.DOScale(hiddenScale, animationTime);
 	}
 
 	/// <summary>
@@ -339,13 +339,13 @@ public class Homepage_UGUI : MonoBehaviour {
 	#region werid open url
 	public void OpenLang()
 	{
-		lauguageWindow.rectTransform.DOScale(langScalea, aniamtionTime);
+		lauguageWindow.rectTransform.DOScale(shownScale, animationTime);
 		Transform item = lauguageWindow.transform.GetChild(0);
 	}
 
 	public void CloseLang()
 	{
-		lauguageWindow.rectTransform.DOScale(langScaleb, aniamtionTime);
+		lauguageWindow.rectTransform.DOScale(hiddenScale, animationTime);
 	}
 
 	public void PlayAnim()
