@@ -14,8 +14,6 @@ public class Main : MonoBehaviour
 {
     public static SceneType sceneType = SceneType.land;
 
-    static Dictionary<string, int> gl;
-
     //激活的动物
     List<MyAnimal> listAnimalActived = new List<MyAnimal>();
     //要激活的动物
