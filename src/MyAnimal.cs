@@ -306,8 +306,8 @@ public class MyAnimal : MonoBehaviour
         transform.localScale = scaleVector;
         // Unlike the other scenes this parse has no try/catch, so a land model whose name is not a
         // member throws ArgumentException here.
-        AnimalName_land nameStrand = (AnimalName_land)Enum.Parse(typeof(AnimalName_land), gameObject.name);
-        switch (nameStrand)
+        AnimalName_land animalName = (AnimalName_land)Enum.Parse(typeof(AnimalName_land), gameObject.name);
+        switch (animalName)
         {
             case AnimalName_land.xingxing:
                 transform.localPosition = new Vector3(0, 0, 0);
@@ -409,20 +409,20 @@ public class MyAnimal : MonoBehaviour
         float scale = 0.5f;
         Vector3 scaleVector = Vector3.one * scale;
         transform.localScale = scaleVector;
-        AnimalName_sky nameStrand;
+        AnimalName_sky animalName;
         try
         {
-            nameStrand = (AnimalName_sky)Enum.Parse(typeof(AnimalName_sky), gameObject.name);
+            animalName = (AnimalName_sky)Enum.Parse(typeof(AnimalName_sky), gameObject.name);
         }
         catch (Exception e)
         {
             print(e);
             // An unparsed name falls to the default case, which leaves the position and rotation
             // unchanged.
-            nameStrand = AnimalName_sky.unknow;
+            animalName = AnimalName_sky.unknow;
         }
 
-        switch (nameStrand)
+        switch (animalName)
         {
             case AnimalName_sky.laoying:
                 transform.localPosition = new Vector3(0, 0, -0.12f);
@@ -483,7 +483,7 @@ public class MyAnimal : MonoBehaviour
                 transform.localRotation = Quaternion.Euler(new Vector3(0, 237, 0));
                 break;
             default:
-                Debug.LogWarning("unknow aniaml name: " + nameStrand);
+                Debug.LogWarning("unknow aniaml name: " + animalName);
                 break;
         }
     }
@@ -497,18 +497,18 @@ public class MyAnimal : MonoBehaviour
         float scale = 0.6f;
         Vector3 scaleVector = Vector3.one * scale;
         transform.localScale = scaleVector;
-        AnimalName_ocean nameStrand;
+        AnimalName_ocean animalName;
         try
         {
-            nameStrand = (AnimalName_ocean)Enum.Parse(typeof(AnimalName_ocean), gameObject.name);
+            animalName = (AnimalName_ocean)Enum.Parse(typeof(AnimalName_ocean), gameObject.name);
         }
         catch (Exception e)
         {
             print(e);
-            nameStrand = AnimalName_ocean.unknow;
+            animalName = AnimalName_ocean.unknow;
         }
 
-        switch (nameStrand)
+        switch (animalName)
         {
             case AnimalName_ocean.haigui:
                 transform.localPosition = new Vector3(0.12f, 0, 0.06f);
@@ -571,7 +571,7 @@ public class MyAnimal : MonoBehaviour
                 break;
 
             default:
-                Debug.LogWarning("unknow aniaml name: " + nameStrand);
+                Debug.LogWarning("unknow aniaml name: " + animalName);
                 break;
         }
     }
@@ -586,17 +586,17 @@ public class MyAnimal : MonoBehaviour
         // Vehicle models use a 100x smaller unit, so 0.01 * 0.5 gives a local scale of 0.005.
         Vector3 scaleVector = Vector3.one * 0.01f * scale;
         transform.localScale = scaleVector;
-        AnimalName_vehicles nameStrand;
+        AnimalName_vehicles animalName;
         try
         {
-            nameStrand = (AnimalName_vehicles)Enum.Parse(typeof(AnimalName_vehicles), gameObject.name);
+            animalName = (AnimalName_vehicles)Enum.Parse(typeof(AnimalName_vehicles), gameObject.name);
         }
         catch (Exception e)
         {
             print(e);
-            nameStrand = AnimalName_vehicles.unknow;
+            animalName = AnimalName_vehicles.unknow;
         }
-        switch (nameStrand)
+        switch (animalName)
         {
             case AnimalName_vehicles.xiaofangche:
                 transform.localPosition = new Vector3(-0.06f, 0, -0.18f);
@@ -679,7 +679,7 @@ public class MyAnimal : MonoBehaviour
                 break;
 
             default:
-                Debug.LogWarning("unknow aniaml name: " + nameStrand);
+                Debug.LogWarning("unknow aniaml name: " + animalName);
                 break;
         }
     }
