@@ -106,7 +106,7 @@ public class MoveCtl_vehicles : MoveCtlBase
     
     public override void MoveToTarget(Vector3 targetPos, TweenCallback OnMoveArrived)
     {
-        if ((transform.parent == null))
+        if (transform.parent == null)
         {            
             targetPos_parentSpace = targetPos;            
         }
@@ -119,15 +119,15 @@ public class MoveCtl_vehicles : MoveCtlBase
         // Radius of the arc the vehicle would follow when turning at full speed.
         float radius = RadiusFrom(angularSpeed, currentMoveSpeed);
 
-        Vector3 tmp = transform.InverseTransformPoint(targetPos);
+        Vector3 targetLocalPos = transform.InverseTransformPoint(targetPos);
 
 
         // Centres of the two circles the vehicle can turn on, one to its left and one to its
         // right, in its own local space.
         Vector3 cirCenPosLocalLeft = new Vector3(-radius, 0, 0);
         Vector3 cirCenPosLocalRight = new Vector3(radius, 0, 0);
-        float distToleft = (cirCenPosLocalLeft - tmp).sqrMagnitude;
-        float distToRight = (cirCenPosLocalRight - tmp).sqrMagnitude;
+        float distToleft = (cirCenPosLocalLeft - targetLocalPos).sqrMagnitude;
+        float distToRight = (cirCenPosLocalRight - targetLocalPos).sqrMagnitude;
 
         //这种情况，可以先求得切线点，然后走一段直线，在转圈
 
@@ -137,19 +137,19 @@ public class MoveCtl_vehicles : MoveCtlBase
         {
             print("will not reach");
 
-            Vector3 tempLocalPos = Vector3.zero;
+            Vector3 runUpLocalPos = Vector3.zero;
 
 
             // Run-up distance: 1 unit of margin, plus |y|, plus the chord term √(r² − (r − |x|)²)
             // that clears the circle at the target's sideways offset.
-            tempLocalPos.z = (1 + Mathf.Abs(tmp.y) + Mathf.Sqrt(radius * radius - (radius - Mathf.Abs(tmp.x)) * (radius - Mathf.Abs(tmp.x))));
+            runUpLocalPos.z = 1 + Mathf.Abs(targetLocalPos.y) + Mathf.Sqrt(radius * radius - (radius - Mathf.Abs(targetLocalPos.x)) * (radius - Mathf.Abs(targetLocalPos.x)));
 
-            Vector3 temp = transform.TransformPoint(tempLocalPos);
+            Vector3 runUpPos = transform.TransformPoint(runUpLocalPos);
 
             // The caller's callback is kept and passed on to the second leg, so it fires only when
             // the real target is reached.
             OnMoveArrivedTemp = OnMoveArrived;
-            transform.DOLocalMove(transform.parent.InverseTransformPoint(temp), currentMoveSpeed * 0.7f).SetSpeedBased(true).SetEase(Ease.Linear).OnComplete(MoveForReach);
+            transform.DOLocalMove(transform.parent.InverseTransformPoint(runUpPos), currentMoveSpeed * 0.7f).SetSpeedBased(true).SetEase(Ease.Linear).OnComplete(MoveForReach);
 
             return;
         }
