@@ -86,29 +86,29 @@ public class MyParticleMgr : MonoBehaviour
 
         // Colours cycle per spawn. With 3 entries the indices go 0, 1, 2, 0. colorSpawnFx must not
         // be empty.
-        Color tmpCol = colorSpawnFx[indexColor];
-        tmpCol.a = 0.6f;
+        Color spawnColor = colorSpawnFx[indexColor];
+        spawnColor.a = 0.6f;
         indexColor += 1;
         if (indexColor >= colorSpawnFx.Length)
         {
             indexColor = 0;
         }
         // All five keys share one colour, so particles keep that colour for their whole life.
-        Color[] tmpColor = new Color[5] { tmpCol, tmpCol, tmpCol, tmpCol, tmpCol };
+        Color[] colorKeys = new Color[5] { spawnColor, spawnColor, spawnColor, spawnColor, spawnColor };
         // The colour is written on the source object before Instantiate, so each clone copies it.
         ParticleAnimator PAnimator0 = effectobj0.GetComponent<ParticleAnimator>();
-        PAnimator0.colorAnimation = tmpColor;
-        NewEffectobj0 = Instantiate(effectobj0) as GameObject;
+        PAnimator0.colorAnimation = colorKeys;
+        NewEffectobj0 = Instantiate(effectobj0);
         NewEffectobj0.GetComponent<ParticleEmitter>().enabled = true;
-        EffectFollow EF0 = NewEffectobj0.AddComponent<EffectFollow>() as EffectFollow;
+        EffectFollow EF0 = NewEffectobj0.AddComponent<EffectFollow>();
         EF0.target = trsAnimal;
         NewEffectobj0.transform.parent = ptcSpawnRoot;
 
         ParticleAnimator PAnimator1 = effectobj1.GetComponent<ParticleAnimator>();
-        PAnimator1.colorAnimation = tmpColor;
-        NewEffectobj1 = Instantiate(effectobj1) as GameObject;
+        PAnimator1.colorAnimation = colorKeys;
+        NewEffectobj1 = Instantiate(effectobj1);
         NewEffectobj1.GetComponent<ParticleEmitter>().enabled = true;
-        EffectFollow EF1 = NewEffectobj1.AddComponent<EffectFollow>() as EffectFollow;
+        EffectFollow EF1 = NewEffectobj1.AddComponent<EffectFollow>();
         EF1.target = trsAnimal;
         NewEffectobj1.transform.parent = ptcSpawnRoot;
     }
