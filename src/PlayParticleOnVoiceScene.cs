@@ -22,9 +22,7 @@ public class PlayParticleOnVoiceScene : MonoBehaviour {
 			EffectsControlNum = 0;
 		}
 		
-		int RanVal = EffectsControlNum;
-
-		Color CVal = ChoosePSColor[RanVal];
+		Color CVal = ChoosePSColor[EffectsControlNum];
 		
 		CVal.a = 0.6f;
 		
@@ -42,7 +40,7 @@ public class PlayParticleOnVoiceScene : MonoBehaviour {
 		
 		PA0.colorAnimation = modifiedColors;
 		
-		GameObject NewEffectobj0 = Instantiate(effectobj0,transform.position,Quaternion.identity) as GameObject;
+		GameObject NewEffectobj0 = Instantiate(effectobj0,transform.position,Quaternion.identity);
 		
 		NewEffectobj0.transform.parent = transform;
 		
@@ -61,7 +59,7 @@ public class PlayParticleOnVoiceScene : MonoBehaviour {
 		
 		PA1.colorAnimation = modifiedColors1;
 		
-		GameObject NewEffectobj1 = Instantiate(effectobj1,transform.position,Quaternion.identity) as GameObject;
+		GameObject NewEffectobj1 = Instantiate(effectobj1,transform.position,Quaternion.identity);
 		
 		NewEffectobj1.transform.parent = transform;
 		

@@ -20,7 +20,7 @@ public class ShadowFactory : MonoBehaviour
     public GameObject GetShadowPanel() {
         if (mShadPanel == null) {
             Debug.LogError("GetShadowPanel");
-                mShadPanel = (GameObject)Instantiate(NomalShadPanel);
+                mShadPanel = Instantiate(NomalShadPanel);
         }
         return mShadPanel;
     }
