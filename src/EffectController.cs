@@ -77,9 +77,9 @@ public class EffectController : MonoBehaviour {
   void TriggerMotion()
   {
     Renderer[] renderers = GetComponentsInChildren<Renderer>();
-    foreach (var VARIABLE in renderers)
+    foreach (var childRenderer in renderers)
     {
-      if (!VARIABLE.enabled)
+      if (!childRenderer.enabled)
       {
         return;
       }
