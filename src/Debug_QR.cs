@@ -24,10 +24,10 @@ public class Debug_QR : MonoBehaviour
     void Start()
     {
     }
-    int num = 0;
+    int pressCount = 0;
     public void BtnRestQR()
     {
-        ++num;
+        ++pressCount;
         // An 8-digit number in [10000000, 90000000), since Random.Range with ints excludes the
         // upper bound.
         virtualDeviceId = "did" + Random.Range(10000000, 90000000);
