@@ -137,7 +137,7 @@ public class WebCamDeviceMgr : MonoBehaviour
         // The 0.01 makes the quad slightly overfill the screen width. Example: 1920x1080 with
         // scale.y 1 gives x ≈ 1.788. A 1280x720 feed then gives y ≈ 1.006.
         scale.x = (float)Screen.width / Screen.height * scale.y + 0.01f;
-        scale.y = (float)(webcamTexture.height / (float)webcamTexture.width) * scale.x;
+        scale.y = webcamTexture.height / (float)webcamTexture.width * scale.x;
         showCam.transform.localScale = scale;
     }
 
