@@ -600,8 +600,8 @@ class VideoControll : MonoBehaviour
 				// ToString("0") rounds, so the countdown sprite index runs from 2 down to 0 while
 				// txttime falls from 3 to 1.1. For example, 2.6 gives "3" and index 2, and 1.2
 				// gives "1" and index 0. cdsprite needs at least three entries.
-				int stxttime = int.Parse(txttime.ToString("0"));
-				cdimage.sprite = cdsprite[stxttime - 1];
+				int shownSecond = int.Parse(txttime.ToString("0"));
+				cdimage.sprite = cdsprite[shownSecond - 1];
 			}
 			else {
 				cdimage.gameObject.SetActive(false);
