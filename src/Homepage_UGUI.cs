@@ -79,12 +79,12 @@ public class Homepage_UGUI : MonoBehaviour {
 
 	public void ChangetoShop()
 	{
-		propmtWindow.rectTransform.DOScale(new Vector2(1, 1), 0.3f);
+		propmtWindow.rectTransform.DOScale(new Vector2(1, 1), animationTime);
 	}
 
 	public void CLoseWindow()
 	{
-		propmtWindow.rectTransform.DOScale(Vector2.zero, 0.3f);
+		propmtWindow.rectTransform.DOScale(Vector2.zero, animationTime);
 	}
 
 	public void ToShop()
@@ -164,9 +164,9 @@ public class Homepage_UGUI : MonoBehaviour {
 
 	IEnumerator Error_Tishi()
 	{
-		error_Tishi.rectTransform.DOScale(new Vector2(1, 1), 0.3f);
+		error_Tishi.rectTransform.DOScale(new Vector2(1, 1), animationTime);
 		yield return new WaitForSeconds(3f);
-		error_Tishi.rectTransform.DOScale(Vector2.zero, 0.3f);
+		error_Tishi.rectTransform.DOScale(Vector2.zero, animationTime);
 	}
 
 	public void StartScenes()
@@ -527,12 +527,12 @@ public class Homepage_UGUI : MonoBehaviour {
 	public Image set;
 	public void OpenSet()
 	{
-		set.rectTransform.DOScale(Vector2.one, 0.3f);
+		set.rectTransform.DOScale(Vector2.one, animationTime);
 	}
 
 	public void CloseSet()
 	{
-		set.rectTransform.DOScale(Vector2.zero, 0.3f);
+		set.rectTransform.DOScale(Vector2.zero, animationTime);
 	}
 
 	/// <summary>
