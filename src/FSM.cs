@@ -55,7 +55,7 @@ public class FSM<T>
         return current;
     }
 }
-public class StackedFSM<T> : object
+public class StackedFSM<T>
 {
     private T owner;
     private Stack<FSMState<T>> statestack = new Stack<FSMState<T>>();
@@ -95,8 +95,7 @@ public class StackedFSM<T> : object
     public void PushState(FSMState<T> newstate)
     {
         // Assign new current state
-        FSMState<T> tempState = null;
-        tempState = newstate;
+        FSMState<T> tempState = newstate;
         if (tempState != null)
         {
             statestack.Push(tempState);
