@@ -85,7 +85,7 @@ public class EveryPlayBlackListManager : MonoBehaviour
                  }
              }
 
-             StartCoroutine(DownLoadVisionConfigFromNet(curVersion, (isOk) =>
+             StartCoroutine(DownLoadVersionConfigFromNet(curVersion, (isOk) =>
              {
                  if (isOk)
                  {
@@ -182,7 +182,7 @@ public class EveryPlayBlackListManager : MonoBehaviour
     }
 
 
-    IEnumerator DownLoadVisionConfigFromNet(int curVersion, Action<bool> callBack)
+    IEnumerator DownLoadVersionConfigFromNet(int curVersion, Action<bool> callBack)
     {
         string LoadUrl = GetURL(versionTxtName);
         Debug.Log("Url: " + LoadUrl);
