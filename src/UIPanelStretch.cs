@@ -87,11 +87,10 @@ public class UIPanelStretch : MonoBehaviour {
 			Image tranImg = this.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(2).GetComponent<Image>();
 			tranImg.sprite = redSprite;
 			tranImg.color = Color.white ;
-			ColorBlock colorBlcok = new ColorBlock();
-			colorBlcok = ColorBlock.defaultColorBlock;
+			ColorBlock colorBlock = ColorBlock.defaultColorBlock;
 			// A white normal tint keeps the sprite's own colours.
-			colorBlcok.normalColor = Color.white ;
-			tranImg.GetComponent<Button>().colors = colorBlcok;
+			colorBlock.normalColor = Color.white ;
+			tranImg.GetComponent<Button>().colors = colorBlock;
 
         }
 	}    
